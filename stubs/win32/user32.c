@@ -1,0 +1,108 @@
+/* Stand-in for user32.dll when AppManager runs under Mono on Linux (built into libuser32.so).
+ * Exports only the entry points the program imports. Calls that ask Windows to act on a window
+ * succeed; queries with nothing behind them fail as Windows does; the foreground window is the
+ * X input focus; the taskbar (Shell_TrayWnd) is a fixed handle whose visibility is kept here. */
+#include <stdio.h>
+#include <string.h>
+#include <stdint.h>
+#include <X11/Xlib.h>
+#include <X11/Xatom.h>
+#include <X11/Xutil.h>
+
+#define TRAY_HWND 0x10010
+typedef struct { int x, y; } POINT;
+typedef struct { int left, top, right, bottom; } RECT;
+
+static int tray_visible = 1;
+static Display *dpy;
+
+static Display *display(void)
+{
+    if (!dpy) dpy = XOpenDisplay(NULL);
+    return dpy;
+}
+
+int ShowWindow(intptr_t hwnd, int cmd)
+{
+    if ((int)hwnd == TRAY_HWND && tray_visible != (cmd != 0)) {
+        tray_visible = cmd != 0;
+        fprintf(stderr, "taskbar: visible=%d\n", tray_visible);
+    }
+    return 1;
+}
+
+int SetWindowPos(void *h, void *after, int x, int y, int cx, int cy, unsigned flags) { return 1; }
+int RedrawWindow(void *h, void *rc, void *rgn, unsigned flags) { return 1; }
+int RegisterHotKey(void *h, int id, unsigned mods, unsigned vk) { return 1; }
+int UnregisterHotKey(void *h, int id) { return 1; }
+void *SetWindowsHookExA(int id, void *proc, void *mod, unsigned tid) { return (void *)0x20020; }
+int UnhookWindowsHookEx(void *hook) { return 1; }
+intptr_t CallNextHookEx(void *hook, int code, intptr_t w, intptr_t l) { return 0; }
+intptr_t SendMessageA(void *h, unsigned msg, intptr_t w, intptr_t l) { return 0; }
+
+int FindWindowA(const char *cls, const char *name)
+{
+    return cls && strcmp(cls, "Shell_TrayWnd") == 0 ? TRAY_HWND : 0;
+}
+
+int EnumDisplayDevicesW(const void *dev, unsigned n, void *dd, unsigned flags) { return 0; }
+void *MonitorFromPoint(POINT pt, unsigned flags) { return 0; }
+int GetMonitorInfoA(void *mon, void *info) { return 0; }
+int GetWindowRect(void *h, RECT *rc) { return 0; }
+int EnumWindows(void *proc, intptr_t l) { return 1; }
+unsigned GetWindowThreadProcessId(void *h, unsigned *pid) { if (pid) *pid = 0; return 0; }
+
+int GetCursorPos(POINT *pt)
+{
+    Window r, c; int wx, wy; unsigned m;
+    pt->x = pt->y = 0;
+    if (display()) XQueryPointer(dpy, DefaultRootWindow(dpy), &r, &c, &pt->x, &pt->y, &wx, &wy, &m);
+    return 1;
+}
+
+static int has_name(Window w)
+{
+    char *name = NULL; Atom type; int fmt; unsigned long n, left; unsigned char *p = NULL;
+    XGetWindowProperty(dpy, w, XInternAtom(dpy, "_NET_WM_NAME", False), 0, 1, False,
+                       AnyPropertyType, &type, &fmt, &n, &left, &p);
+    int named = (p != NULL) || (XFetchName(dpy, w, &name) && name);
+    if (p) XFree(p);
+    if (name) XFree(name);
+    return named;
+}
+
+/* The window with the X input focus (under PointerRoot, as without a window manager: the
+ * top-level window under the pointer), climbed up to the first window carrying a title. */
+void *GetForegroundWindow(void)
+{
+    Window w, root, parent, *kids; int revert, x, y; unsigned n;
+    if (!display()) return 0;
+    XGetInputFocus(dpy, &w, &revert);
+    if (w == PointerRoot)
+        XQueryPointer(dpy, DefaultRootWindow(dpy), &root, &w, &x, &y, &x, &y, &n);
+    if (w == None || w == PointerRoot) return 0;
+    for (Window c = w; !has_name(c); c = parent) {
+        if (!XQueryTree(dpy, c, &root, &parent, &kids, &n)) break;
+        if (kids) XFree(kids);
+        if (parent == root || parent == None) break;
+        w = parent;
+    }
+    return (void *)(uintptr_t)w;
+}
+
+int GetWindowTextA(void *hwnd, char *buf, int count)
+{
+    Atom type; int fmt; unsigned long n, left; unsigned char *p = NULL; char *name = NULL;
+    if (count > 0) buf[0] = 0;
+    if (!hwnd || count <= 0 || !display()) return 0;
+    Window w = (Window)(uintptr_t)hwnd;
+    if (XGetWindowProperty(dpy, w, XInternAtom(dpy, "_NET_WM_NAME", False), 0, 1024, False,
+                           AnyPropertyType, &type, &fmt, &n, &left, &p) == Success && p && n) {
+        snprintf(buf, count, "%s", (char *)p);
+    } else if (XFetchName(dpy, w, &name) && name) {
+        snprintf(buf, count, "%s", name);
+    }
+    if (p) XFree(p);
+    if (name) XFree(name);
+    return (int)strlen(buf);
+}

@@ -34,6 +34,44 @@ namespace AppManager
             Load += FormMain_Load;
             FormClosed += FormMain_FormClosed;
             SystemEvents.SessionEnding += SystemEvents_SessionEnding;
+
+            // デスクトップアイコンとタスクバー
+            AddButton("アイコンを画面内に戻す", (s, e) => DesktopIconRecovery.ClampAllIconsIntoVirtualScreen());
+            AddButton("アイコンの大きさを保存", btnSaveIconZoom_Click);
+            AddButton("アイコンの大きさを復元", btnRestoreIconZoom_Click);
+            cbTaskBarAutoHide.Text = "タスクバーを自動的に隠す";
+            cbTaskBarAutoHide.AutoSize = true;
+            panelButtons.Controls.Add(cbTaskBarAutoHide);
+            Load += (s, e) =>
+            {
+                // 起動時のタスクバーの状態を記録し、終了時に戻す
+                showTaskBar.GetTaskBarInfo();
+                cbTaskBarAutoHide.Checked = GlobalObject_002.Instance.SerializeVar.TaskBarAutoHide;
+                cbTaskBarAutoHide.CheckedChanged += cbTaskBarAutoHide_CheckedChanged;
+            };
+            FormClosed += (s, e) => showTaskBar.AppEnd_SetTaskBarSetting();
+        }
+
+        private readonly ShowTaskBar showTaskBar = new ShowTaskBar();
+        private readonly CheckBox cbTaskBarAutoHide = new CheckBox();
+        private DesktopIconZoomHelper_UserFunc.DesktopIconZoomState iconZoom;
+
+        private void cbTaskBarAutoHide_CheckedChanged(object sender, EventArgs e)
+        {
+            if (cbTaskBarAutoHide.Checked) showTaskBar.TaskBar_AutoHide_ON_Setting();
+            else showTaskBar.TaskBar_AutoHide_OFF_Setting();
+        }
+
+        private void btnSaveIconZoom_Click(object sender, EventArgs e)
+        {
+            iconZoom = DesktopIconZoomHelper_UserFunc.CaptureCurrentZoom_UserFunc();
+            if (!iconZoom.IsValid) MessageBox.Show(this, "アイコンの大きさを取得できませんでした。", Text);
+        }
+
+        private void btnRestoreIconZoom_Click(object sender, EventArgs e)
+        {
+            if (!DesktopIconZoomHelper_UserFunc.RestoreZoom_UserFunc(iconZoom))
+                MessageBox.Show(this, "アイコンの大きさを復元できませんでした。", Text);
         }
 
         /// <summary>

@@ -1,0 +1,63 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace AppManager.Tests
+{
+    public class DesktopIconTests
+    {
+        private static FormMain ShowMain()
+        {
+            var form = new FormMain();
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        private static void Click(FormMain form, string text)
+        {
+            form.Controls[0].Controls.OfType<Button>().First(b => b.Text == text).PerformClick();
+        }
+
+        private static string WriteDesktop(string text)
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, text);
+            Environment.SetEnvironmentVariable("APPMANAGER_DESKTOP_ICONS", file);
+            return file;
+        }
+
+        [Fact]
+        public void Clamp_MovesOnlyTheOffScreenIconInside()
+        {
+            string file = WriteDesktop("100 100 メモ.txt\n-500 300 ゴミ箱\n");
+            using (var form = ShowMain())
+            {
+                Click(form, "アイコンを画面内に戻す");
+                form.Close();
+            }
+            Environment.SetEnvironmentVariable("APPMANAGER_DESKTOP_ICONS", null);
+            Assert.Equal(new[] { "100 100 メモ.txt", "10 300 ゴミ箱" }, File.ReadAllLines(file));
+        }
+
+        [Fact]
+        public void TaskBar_AutoHideAtStart_OffByCheckBox_BackOnAtExit()
+        {
+            var bar = new ShowTaskBar();
+            bar.TaskBar_AlwaysHide();
+            var state = new ShowTaskBar.APPBARDATA();
+            using (var form = ShowMain())
+            {
+                var cb = form.Controls[0].Controls.OfType<CheckBox>().First(c => c.Text == "タスクバーを自動的に隠す");
+                Assert.True(cb.Checked);
+                cb.Checked = false;
+                Assert.Equal(0, ShowTaskBar.SHAppBarMessage(ShowTaskBar.ABMsg.ABM_GETSTATE, ref state) & 1);
+                form.Close();
+            }
+            Assert.Equal(1, ShowTaskBar.SHAppBarMessage(ShowTaskBar.ABMsg.ABM_GETSTATE, ref state) & 1);
+            bar.TaskBar_AutoHide_OFF_Setting();
+        }
+    }
+}

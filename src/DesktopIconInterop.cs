@@ -203,6 +203,11 @@ namespace AppManager
             void GetViewModeAndIconSize(out int puViewMode, out int piImageSize);
         }
 
+        private const int CLSCTX_ALL = 0x17;
+
+        [DllImport("ole32.dll", PreserveSig = false)]
+        private static extern void CoCreateInstance(ref Guid rclsid, IntPtr pUnkOuter, int dwClsContext, ref Guid riid, out IShellWindows ppv);
+
         /// <summary>
         /// デスクトップのフォルダービュー。シェルの COM が使えない環境では null。
         /// </summary>
@@ -210,7 +215,9 @@ namespace AppManager
         {
             try
             {
-                var shellWindows = (IShellWindows)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("9BA05972-F6A8-11CF-A442-00A0C90A8F39")));
+                Guid clsidShellWindows = new Guid("9BA05972-F6A8-11CF-A442-00A0C90A8F39");
+                Guid iidShellWindows = typeof(IShellWindows).GUID;
+                CoCreateInstance(ref clsidShellWindows, IntPtr.Zero, CLSCTX_ALL, ref iidShellWindows, out IShellWindows shellWindows);
                 object desktop = 0x0000; // CSIDL_DESKTOP
                 object root = null;
                 // SWC_DESKTOP = 8, SWFO_NEEDDISPATCH = 1

@@ -61,6 +61,14 @@ namespace AppManager
             GlobalObject_002.Instance.SerializeVar.Form_Main_SystemEvents_SessionEnding_FLG = true;
         }
 
+        /// <summary>
+        /// 液晶保護 解除（すべてのディスプレイ）
+        /// </summary>
+        public void DismissAllBlackFormsByUser_UserFunc()
+        {
+            FormBlack.CloseFormBlack();
+        }
+
         private void FormMain_FormClosed(object sender, FormClosedEventArgs e)
         {
             SystemEvents.SessionEnding -= SystemEvents_SessionEnding;

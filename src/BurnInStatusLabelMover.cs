@@ -73,7 +73,7 @@ namespace AppManager
 
                 // The option is checked on every tick, so turning it off pauses moves without
                 // stopping the thread.
-                if (!FormMain.cbImplement_Measures_to_Prevent_BurnIn_on_External_Displays) { continue; }
+                if (!GlobalObject_002.Instance.SerializeVar.cbImplement_Measures_to_Prevent_BurnIn_on_External_Displays) { continue; }
                 MoveOnce();
             }
         }

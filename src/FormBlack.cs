@@ -42,7 +42,13 @@ namespace AppManager
 
             MouseDoubleClick += (s, e) => HandleDoubleClick_UserFunc();
             StatusLabel.MouseDoubleClick += (s, e) => HandleDoubleClick_UserFunc();
-            FormClosed += (s, e) => { if (Instance == this) Instance = null; };
+            // メインディスプレイの操作パネルは黒画面の表示に合わせて隠す／戻す
+            VisibleChanged += (s, e) => MonitorPanelManager.Instance?.SyncPrimaryPanelWithBlack_UserFunc();
+            FormClosed += (s, e) =>
+            {
+                if (Instance == this) Instance = null;
+                MonitorPanelManager.Instance?.SyncPrimaryPanelWithBlack_UserFunc();
+            };
         }
 
         public static FormBlack GetExistingInstance_UserFunc()

@@ -34,6 +34,12 @@ namespace AppManager
             Load += FormMain_Load;
             FormClosed += FormMain_FormClosed;
             SystemEvents.SessionEnding += SystemEvents_SessionEnding;
+
+            AddButton("液晶保護 開始", (s, e) => StartAllBlackForms_UserFunc());
+            AddButton("液晶保護 解除", (s, e) => DismissAllBlackFormsByUser_UserFunc());
+            Shown += FormMain_Shown_BlackScreen;
+            FormClosing += FormMain_FormClosing_BlackScreen;
+            SystemEvents.PowerModeChanged += SystemEvents_PowerModeChanged;
         }
 
         /// <summary>
@@ -61,13 +67,73 @@ namespace AppManager
             GlobalObject_002.Instance.SerializeVar.Form_Main_SystemEvents_SessionEnding_FLG = true;
         }
 
+        #region 液晶保護（黒画面）と操作パネル
+
+        private MonitorPanelManager monitorPanelManager;
+
+        private void FormMain_Shown_BlackScreen(object sender, EventArgs e)
+        {
+            // 保存設定の時計サイズを反映（ここで初めて FormBlackScreen に触れ、スクリーンセーバーが動き出す）
+            FormBlackScreen.SyncDefaultClockSizePresetFromSettings_UserFunc();
+
+            monitorPanelManager = new MonitorPanelManager();
+            monitorPanelManager.Start();
+        }
+
+        /// <summary>
+        /// 液晶保護 開始（メインディスプレイは FormBlack、外部ディスプレイは FormBlackScreen）
+        /// </summary>
+        public void StartAllBlackForms_UserFunc()
+        {
+            var black = FormBlack.GetExistingInstance_UserFunc() ?? new FormBlack();
+            black.Show();
+            black.BringToFront();
+            FormBlackScreen.ShowAllExternalBlackScreensAndBringToFront_UserFunc();
+        }
+
         /// <summary>
         /// 液晶保護 解除（すべてのディスプレイ）
         /// </summary>
         public void DismissAllBlackFormsByUser_UserFunc()
         {
+            FormBlackScreen.DismissAllVisibleBlackScreensByUser_UserFunc(this);
             FormBlack.CloseFormBlack();
         }
+
+        /// <summary>
+        /// すべての黒画面を一時解除（5 秒間うすくする）
+        /// </summary>
+        public void BeginTemporaryReleaseAllBlackForms_UserFunc()
+        {
+            FormBlackScreen.BeginTemporaryReleaseAllVisibleBlackScreens_UserFunc(this);
+            var black = FormBlack.GetExistingInstance_UserFunc();
+            if (black != null && black.Visible) { black.BeginTemporaryRelease_UserFunc(); }
+        }
+
+        private void SystemEvents_PowerModeChanged(object sender, PowerModeChangedEventArgs e)
+        {
+            if (e.Mode == PowerModes.Suspend)
+            {
+                FormBlackScreen.BeginSystemPowerTransitionHideOnly_UserFunc(this);
+                monitorPanelManager?.BeginPowerTransition_UserFunc();
+            }
+            else if (e.Mode == PowerModes.Resume)
+            {
+                FormBlackScreen.EndSystemPowerTransitionPause_UserFunc();
+                FormBlackScreen.TimeRefresh_FLG = true;
+                monitorPanelManager?.EndPowerTransition_UserFunc();
+            }
+        }
+
+        private void FormMain_FormClosing_BlackScreen(object sender, FormClosingEventArgs e)
+        {
+            SystemEvents.PowerModeChanged -= SystemEvents_PowerModeChanged;
+            FormBlackScreen.StopAllBlackScreensAndTimers_UserFunc(this);
+            FormBlack.CloseFormBlack();
+            monitorPanelManager?.Dispose();
+        }
+
+        #endregion
 
         private void FormMain_FormClosed(object sender, FormClosedEventArgs e)
         {

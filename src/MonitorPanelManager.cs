@@ -753,6 +753,7 @@ namespace AppManager
             /// すでにあるなら再表示
             if (_blacks.TryGetValue(monitorKey, out var fb) && fb != null && !fb.IsDisposed)
             {
+                fb.ShowOnScreen(s);
                 fb.BringToFront();
                 return;
             }

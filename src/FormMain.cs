@@ -40,6 +40,10 @@ namespace AppManager
             Shown += FormMain_Shown_BlackScreen;
             FormClosing += FormMain_FormClosing_BlackScreen;
             SystemEvents.PowerModeChanged += SystemEvents_PowerModeChanged;
+
+            AddButton("マップ全表示", (s, e) => DisplayMapManager.ShowAll(this));
+            AddButton("マップ閉じる", (s, e) => DisplayMapManager.CloseAll());
+            AddButton("ディスプレイ識別", async (s, e) => await WindowsDisplayIdentificationHelper_UserFunc.ShowAndIdentifyAsync_UserFunc(Screen.FromControl(this), this));
         }
 
         /// <summary>

@@ -2483,12 +2483,9 @@ namespace AppManager
 
                 string dev = GetDeviceNameSafe();
 
-                // Only screensaver forms reset the device's idle time. Otherwise the engine would
-                // show the screensaver again on the next 500 ms tick.
-                if (_isScreensaverControlled)
-                {
-                    try { ScreensaverEngine.NotifyActivityOnDevice(dev); } catch { }
-                }
+                // The device's idle time is reset, also for a screensaver form that 開始 took
+                // over. Otherwise the engine would show the screensaver again on the next 500 ms tick.
+                try { ScreensaverEngine.NotifyActivityOnDevice(dev); } catch { }
 
                 try
                 {
@@ -3778,6 +3775,10 @@ namespace AppManager
                     StopByPolicy_SingleOrInternal();
                     return;
                 }
+
+                // External mode is available again, so the system-ending flag of a policy stop no
+                // longer keeps dismisses from restoring panels.
+                FormBlackScreen._systemEnding = false;
 
                 bool enabled;
                 int minutes;

@@ -58,6 +58,25 @@ namespace AppManager.Tests
         }
 
         [Fact]
+        public void AfterPolicyStopAndReturn_DismissStillBringsPanelBack()
+        {
+            var mgr = StartManager();
+            var sv = GlobalObject_002.Instance.SerializeVar;
+            sv.cbDo_not_Use_the_FormMonitorPanel_Func = true;
+            FormBlackScreen.SetDefaultClockSizePreset(FormBlackScreen.GetDefaultClockSizePreset());
+            BlackScreenTests.Pump(50);
+            sv.cbDo_not_Use_the_FormMonitorPanel_Func = false;
+            FormBlackScreen.SetDefaultClockSizePreset(FormBlackScreen.GetDefaultClockSizePreset());
+
+            mgr.ShowBlack(MonitorKeyUtil.GetKey(Second));
+            BlackScreenTests.Pump(50);
+            BlackScreenTests.DoubleClick(BlackScreenTests.VisibleBlackScreens()[0]);
+            BlackScreenTests.Pump(100);
+            Assert.True(PanelOn(Second).Visible);
+            Stop(mgr);
+        }
+
+        [Fact]
         public void X_HidesPanel_AndRebuildKeepsItHidden()
         {
             var mgr = StartManager();

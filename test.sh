@@ -9,7 +9,7 @@ export MONO_IOMAP=all PATH="$PWD/stubs/explorer:$PATH"
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 set +e
 xvfb-run -a -s "-screen 0 1280x800x24 -screen 1 1024x768x24 +xinerama" \
-  mono "$runner" tests/AppManager.Tests/bin/Debug/net48/AppManager.Tests.dll -noshadow -xml tests/results.xml 2>&1 | tee tests/results.txt
+  mono "$runner" tests/AppManager.Tests/bin/Debug/net48/AppManager.Tests.dll -noshadow -parallel none -xml tests/results.xml 2>&1 | tee tests/results.txt
 rc=${PIPESTATUS[0]}
 python3 - <<'PY'
 import xml.etree.ElementTree as ET

@@ -129,6 +129,10 @@ namespace AppManager {
 
             string CopyInfo = "コピー：";
 
+            // Select Copy Copy From（起動時の設定）
+            SelectedSetting_Copy_From = "0";
+            CopyInfo = CopyInfo + this.radioButton0_Setting.Text;
+
             // Select Copy Copy To
             if (GlobalObject_002.Instance.SerializeVar.Select_Setting_Num == "1") {
                 this.radioButton1_Setting_CopyTo.Checked = true;
@@ -142,8 +146,6 @@ namespace AppManager {
 
             if (this.radioButton1_Setting_CopyTo.Checked) {
                 SelectedSetting_Copy_To = "1";
-                // CopyInfo is never extended in this handler, so the caption becomes the bare
-                // prefix.
                 this.radioButton1_Setting_CopyTo.Text = CopyInfo;
             }
             if (this.radioButton2_Setting_CopyTo.Checked) {

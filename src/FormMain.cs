@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
@@ -31,6 +32,8 @@ namespace AppManager
             panelButtons.Padding = new Padding(8);
             Controls.Add(panelButtons);
 
+            AddButton("設定データのバックアップ＆復元", btnCopySystemDataFile_Click);
+
             Load += FormMain_Load;
             FormClosed += FormMain_FormClosed;
             SystemEvents.SessionEnding += SystemEvents_SessionEnding;
@@ -53,6 +56,37 @@ namespace AppManager
             FileManager.CheckExistDirectoryAndCreate(GlobalObject_002.DataPath);
             GlobalObject_002.SysFileName = GlobalObject_002.DataPath + "\\SystemData_Main.xml";
             GlobalObject_002.Instance.Read_002(GlobalObject_002.SysFileName);
+
+            // 現在のスロットを読み込み、起動時の設定（スロット 0）として保存する
+            ReadSystemData_UserFunc();
+            GlobalObject.Instance.SystemData.Write(GlobalObject.DataPath + "\\SystemData_0.xml");
+        }
+
+        /// <summary>
+        /// 現在のスロット（Select_Setting_Num）の設定データを GlobalObject.Instance.SystemData に読み込む。
+        /// ファイルが無ければ空のリストで作成する。
+        /// </summary>
+        public void ReadSystemData_UserFunc()
+        {
+            GlobalObject.DataPath = AppTool.GetRootFolder() + "\\Data";
+            FileManager.CheckExistDirectoryAndCreate(GlobalObject.DataPath);
+            GlobalObject.SysFileName = GlobalObject.DataPath + "\\SystemData_" + GlobalObject_002.Instance.SerializeVar.Select_Setting_Num + ".xml";
+            if (!File.Exists(GlobalObject.SysFileName))
+            {
+                GlobalObject.Instance.SystemData = new SystemData();
+                GlobalObject.Instance.SystemData.Write(GlobalObject.SysFileName);
+            }
+            GlobalObject.Instance.SystemData.Read(GlobalObject.SysFileName);
+        }
+
+        private void btnCopySystemDataFile_Click(object sender, EventArgs e)
+        {
+            using (var dlg = new CopySystemDataFile())
+            {
+                dlg.ShowDialog(this);
+            }
+            // ダイアログは全スロットを読み込むので、現在のスロットを読み直す
+            ReadSystemData_UserFunc();
         }
 
         private void SystemEvents_SessionEnding(object sender, SessionEndingEventArgs e)

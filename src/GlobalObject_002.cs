@@ -476,18 +476,17 @@ namespace AppManager
             Console.Write(text);
 
             //----20210702
-            if (text != null || text == "")
+            if (text == null || text == "")
             {
-                // DataPath is reset to the Data folder under the root on every call, overwriting
-                // any value set earlier.
+                // DataPath is reset to the Data folder under the root, overwriting any value set
+                // earlier.
                 DataPath = AppTool.GetRootFolder() + "\\Data";
                 string f = DataPath + "\\0_SystemData_Main.xml";
                 string t = DataPath + "\\SystemData_Main.xml";
 
-                // When both files exist, the backup 0_SystemData_Main.xml is copied over
-                // SystemData_Main.xml, whatever filename was passed. This runs after the text was
-                // read, so the checks test the file as it was, while Load may read the restored
-                // backup when filename is the main file.
+                // An empty file: when both files exist, the backup 0_SystemData_Main.xml is
+                // copied over SystemData_Main.xml, whatever filename was passed, and Load then
+                // reads the restored file when filename is the main file.
                 if (File.Exists(f) && File.Exists(t))
                 {
                     File.Copy(f, t, true);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace AppManager
@@ -9,7 +10,12 @@ namespace AppManager
     public class SystemData
     {
         /// <summary>
-        /// ファイルが無いときも 0、読めないときは -1
+        /// リスト内のプログラム
+        /// </summary>
+        public List<ProcessInfo> ProcessList { get; set; } = new List<ProcessInfo>();
+
+        /// <summary>
+        /// ファイルが無いときも 0（リストはそのまま）、読めないときは -1
         /// </summary>
         public int Read(string path)
         {
@@ -17,7 +23,21 @@ namespace AppManager
             {
                 return 0;
             }
-            return ObjectXMLSerializer<SystemData>.Load(path) == null ? -1 : 0;
+            SystemData data = ObjectXMLSerializer<SystemData>.Load(path);
+            if (data == null)
+            {
+                return -1;
+            }
+            ProcessList = data.ProcessList;
+            return 0;
+        }
+
+        /// <summary>
+        /// 成功で 0、失敗で -1
+        /// </summary>
+        public int Write(string path)
+        {
+            return ObjectXMLSerializer<SystemData>.Save(this, path);
         }
     }
 }

@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace AppManager.Tests
+{
+    public class SettingsSlotsTests
+    {
+        static string Slot(string n) => AppTool.GetRootFolder() + "\\Data\\SystemData_" + n + ".xml";
+
+        static void WriteSlot(string n, string fileName)
+        {
+            FileManager.CheckExistDirectoryAndCreate(AppTool.GetRootFolder() + "\\Data");
+            var d = new SystemData { ProcessList = new List<ProcessInfo> { new ProcessInfo { FileName = fileName } } };
+            d.Write(Slot(n));
+        }
+
+        static string ReadSlot(string n)
+        {
+            var d = new SystemData();
+            Assert.Equal(0, d.Read(Slot(n)));
+            return d.ProcessList[0].FileName;
+        }
+
+        static void Click(CopySystemDataFile dlg, string handler, params string[] radios)
+        {
+            dlg.Show();
+            Application.DoEvents();
+            foreach (var r in radios)
+                ((RadioButton)typeof(CopySystemDataFile).GetField(r, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlg)).Checked = true;
+            typeof(CopySystemDataFile).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlg, new object[] { null, EventArgs.Empty });
+        }
+
+        [Fact]
+        public void CopyDialog_Slot2ToSlot1_MakesSlot1EqualSlot2()
+        {
+            WriteSlot("1", "one.exe");
+            WriteSlot("2", "two.exe");
+            using (var dlg = new CopySystemDataFile())
+                Click(dlg, "btnYes_Click", "radioButton2_Setting", "radioButton1_Setting_CopyTo");
+            Assert.Equal(File.ReadAllText(Slot("2")), File.ReadAllText(Slot("1")));
+        }
+
+        [Fact]
+        public void RestoreAtStartup_CopiesSlot0IntoCurrentSlot()
+        {
+            WriteSlot("0", "start.exe");
+            WriteSlot("3", "three.exe");
+            GlobalObject_002.Instance.SerializeVar.Select_Setting_Num = "3";
+            try
+            {
+                using (var dlg = new CopySystemDataFile())
+                    Click(dlg, "btnNo_Click");
+                Assert.Equal("start.exe", ReadSlot("3"));
+            }
+            finally
+            {
+                GlobalObject_002.Instance.SerializeVar = new GlobalObject_002.SerializeVarClass();
+            }
+        }
+
+        [Fact]
+        public void Write002WithoutBackup_SurvivesNextRead()
+        {
+            GlobalObject_002.DataPath = AppTool.GetRootFolder() + "\\Data";
+            FileManager.CheckExistDirectoryAndCreate(GlobalObject_002.DataPath);
+            string file = GlobalObject_002.DataPath + "\\SystemData_Main.xml";
+            var g = GlobalObject_002.Instance;
+            try
+            {
+                g.SerializeVar.Setting_2_Name = "古い値";
+                g.Write_and_Backup_002(file, true);
+                g.SerializeVar.Setting_2_Name = "新しい値";
+                g.Write_002(file);
+
+                g.SerializeVar = new GlobalObject_002.SerializeVarClass();
+                Assert.Equal(0, g.Read_002(file));
+                Assert.Equal("新しい値", g.SerializeVar.Setting_2_Name);
+            }
+            finally
+            {
+                g.SerializeVar = new GlobalObject_002.SerializeVarClass();
+            }
+        }
+
+        [Fact]
+        public void EmptyMainFile_IsRestoredFromBackup()
+        {
+            GlobalObject_002.DataPath = AppTool.GetRootFolder() + "\\Data";
+            FileManager.CheckExistDirectoryAndCreate(GlobalObject_002.DataPath);
+            string file = GlobalObject_002.DataPath + "\\SystemData_Main.xml";
+            var g = GlobalObject_002.Instance;
+            try
+            {
+                g.SerializeVar.Setting_3_Name = "控えの値";
+                g.Write_and_Backup_002(file, true);
+                File.WriteAllText(file, "");
+
+                g.SerializeVar = new GlobalObject_002.SerializeVarClass();
+                Assert.Equal(0, g.Read_002(file));
+                Assert.Equal("控えの値", g.SerializeVar.Setting_3_Name);
+            }
+            finally
+            {
+                g.SerializeVar = new GlobalObject_002.SerializeVarClass();
+            }
+        }
+    }
+}

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
@@ -20,6 +23,14 @@ namespace AppManager
 
         private readonly FlowLayoutPanel panelButtons = new FlowLayoutPanel();
 
+        private readonly ListView listProcess = new ListView { Dock = DockStyle.Bottom, Height = 160, View = View.Details, CheckBoxes = true, FullRowSelect = true, MultiSelect = false, HideSelection = false };
+
+        /// <summary>
+        /// オフタイマーをセットしたリスト内のプログラム
+        /// </summary>
+        private readonly List<ProcessInfo> offTimerList = new List<ProcessInfo>();
+        private readonly Timer timerOffTimer = new Timer { Interval = 1000 };
+
         public FormMain()
         {
             Instance = this;
@@ -33,6 +44,17 @@ namespace AppManager
             Controls.Add(panelButtons);
 
             AddButton("設定データのバックアップ＆復元", btnCopySystemDataFile_Click);
+            AddButton("クイック実行", btnQuickExec_Click);
+            AddButton("追加", btnAddProcess_Click);
+            AddButton("削除", btnDeleteProcess_Click);
+            AddButton("アラーム設定", btnOnTimerSetting_Click);
+            // リスト（OFFタイマーの✔とファイル名）
+            listProcess.Columns.Add("OFFタイマー", 90);
+            listProcess.Columns.Add("ファイル名", 360);
+            listProcess.ItemChecked += listProcess_ItemChecked;
+            Controls.Add(listProcess);
+            ClientSize = new Size(ClientSize.Width, ClientSize.Height + listProcess.Height);
+            timerOffTimer.Tick += timerOffTimer_Tick;
 
             Load += FormMain_Load;
             FormClosed += FormMain_FormClosed;
@@ -77,6 +99,7 @@ namespace AppManager
                 GlobalObject.Instance.SystemData.Write(GlobalObject.SysFileName);
             }
             GlobalObject.Instance.SystemData.Read(GlobalObject.SysFileName);
+            ShowProcessList_UserFunc();
         }
 
         private void btnCopySystemDataFile_Click(object sender, EventArgs e)
@@ -87,6 +110,170 @@ namespace AppManager
             }
             // ダイアログは全スロットを読み込むので、現在のスロットを読み直す
             ReadSystemData_UserFunc();
+        }
+
+        /// <summary>
+        /// リスト（現在のスロットのプログラム）を表示する
+        /// </summary>
+        private void ShowProcessList_UserFunc()
+        {
+            listProcess.Items.Clear();
+            foreach (ProcessInfo info in GlobalObject.Instance.SystemData.ProcessList)
+            {
+                var item = new ListViewItem("") { Tag = info, Checked = info.EnableOffTimer };
+                item.SubItems.Add(info.FileName);
+                listProcess.Items.Add(item);
+            }
+        }
+
+        /// <summary>
+        /// リストを現在のスロットのファイルに書き戻す
+        /// </summary>
+        private void WriteSystemData_UserFunc()
+        {
+            GlobalObject.Instance.SystemData.Write(GlobalObject.SysFileName);
+        }
+
+        private void listProcess_ItemChecked(object sender, ItemCheckedEventArgs e)
+        {
+            var info = (ProcessInfo)e.Item.Tag;
+            if (info.EnableOffTimer != e.Item.Checked)
+            {
+                info.EnableOffTimer = e.Item.Checked;
+                WriteSystemData_UserFunc();
+            }
+        }
+
+        private void btnAddProcess_Click(object sender, EventArgs e)
+        {
+            using (var dlg = new OpenFileDialog { Title = "追加するプログラム", Filter = "プログラム (*.exe)|*.exe|すべてのファイル (*.*)|*.*" })
+            {
+                if (dlg.ShowDialog(this) != DialogResult.OK)
+                {
+                    return;
+                }
+                GlobalObject.Instance.SystemData.ProcessList.Add(new ProcessInfo { FileName = dlg.FileName });
+            }
+            WriteSystemData_UserFunc();
+            ShowProcessList_UserFunc();
+        }
+
+        private void btnDeleteProcess_Click(object sender, EventArgs e)
+        {
+            if (listProcess.SelectedItems.Count == 0)
+            {
+                Console.Beep();
+                return;
+            }
+            GlobalObject.Instance.SystemData.ProcessList.Remove((ProcessInfo)listProcess.SelectedItems[0].Tag);
+            WriteSystemData_UserFunc();
+            ShowProcessList_UserFunc();
+        }
+
+        private void btnOnTimerSetting_Click(object sender, EventArgs e)
+        {
+            if (listProcess.SelectedItems.Count == 0)
+            {
+                Console.Beep();
+                return;
+            }
+            using (var dlg = new FormOnTimerSetting((ProcessInfo)listProcess.SelectedItems[0].Tag))
+            {
+                if (dlg.ShowDialog(this) != DialogResult.OK)
+                {
+                    return;
+                }
+            }
+            WriteSystemData_UserFunc();
+            ShowProcessList_UserFunc();
+        }
+
+        /// <summary>
+        /// OFFタイマーに✔のあるリスト内のプログラムごとにオフタイマーをセットし直す。１つも無ければ false。
+        /// </summary>
+        public bool EnableOffTimer_Func()
+        {
+            offTimerList.Clear();
+            offTimerList.AddRange(GlobalObject.Instance.SystemData.ProcessList.Where(info => info.EnableOffTimer));
+            timerOffTimer.Enabled = offTimerList.Count > 0;
+            return offTimerList.Count > 0;
+        }
+
+        private void timerOffTimer_Tick(object sender, EventArgs e)
+        {
+            foreach (ProcessInfo info in offTimerList.ToArray())
+            {
+                // 時刻設定は OffTime、時間設定は設定した時刻の OffTimeMin 分後
+                DateTime due;
+                if (info.EnableOffTimerTime)
+                {
+                    due = info.OffTime;
+                }
+                else if (info.EnableOffTimerTerm)
+                {
+                    due = info.OffTimeSetTime.AddMinutes(info.OffTimeMin);
+                }
+                else
+                {
+                    continue;
+                }
+                if (DateTime.Now < due)
+                {
+                    continue;
+                }
+                foreach (Process p in Process.GetProcessesByName(Path.GetFileNameWithoutExtension(info.FileName)))
+                {
+                    // メインウィンドウの無いものは終了させる
+                    if (p.MainWindowHandle == IntPtr.Zero)
+                    {
+                        p.Kill();
+                    }
+                    else
+                    {
+                        p.CloseMainWindow();
+                    }
+                }
+                offTimerList.Remove(info);
+            }
+            timerOffTimer.Enabled = offTimerList.Count > 0;
+        }
+
+        private void btnQuickExec_Click(object sender, EventArgs e)
+        {
+            using (var dlg = new ClickOption_QuickExec())
+            {
+                // オフタイマーはダイアログの OK で（EnableOffTimer_Func）セット済み
+                if (dlg.ShowDialog(this) != DialogResult.OK)
+                {
+                    return;
+                }
+                if (dlg.boolBootUp)
+                {
+                    BootUpProcessList_UserFunc();
+                }
+            }
+        }
+
+        /// <summary>
+        /// リスト内の起動していないプログラムを起動する（位置・サイズは持たないので復元しない）
+        /// </summary>
+        private void BootUpProcessList_UserFunc()
+        {
+            foreach (ProcessInfo info in GlobalObject.Instance.SystemData.ProcessList)
+            {
+                if (Process.GetProcessesByName(Path.GetFileNameWithoutExtension(info.FileName)).Length > 0)
+                {
+                    continue;
+                }
+                try
+                {
+                    Process.Start(info.FileName);
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine("起動できません: " + info.FileName + " : " + ex.Message);
+                }
+            }
         }
 
         private void SystemEvents_SessionEnding(object sender, SessionEndingEventArgs e)

@@ -367,9 +367,9 @@ namespace AppManager
 
 		
 			
-			BrightnessSet_END = HIGH_Brightness;
+			BrightnessSet_END = APLEND_Recommend_Brightness;
 			BrightnessController newTempMonitorController4 = new BrightnessController();
-            newTempMonitorController4.SetBrightness(HIGH_Brightness);
+            newTempMonitorController4.SetBrightness(APLEND_Recommend_Brightness);
 		}
 
         /// <summary>

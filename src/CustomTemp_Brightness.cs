@@ -18,18 +18,18 @@ namespace AppManager
         private int LOW_Brightness = 50;
         private int Brightness_Offset;
 
-        private const int WM_HOTKEY = 0x0312;
-        private const int HOTKEY_ID_CTRL_L = 1;
+        internal const int WM_HOTKEY = 0x0312;
+        internal const int HOTKEY_ID_CTRL_L = 1;
         private const uint MOD_ALT = 0x0001;
-        private const uint MOD_CONTROL = 0x0002;
+        internal const uint MOD_CONTROL = 0x0002;
         private const uint MOD_SHIFT = 0x0004;
         private const uint MOD_WIN = 0x0008;
 
         [DllImport("user32.dll", EntryPoint = "RegisterHotKey")]
-        private static extern bool RegisterHotKey(IntPtr hWnd, int id, uint fsModifiers, uint vk);
+        internal static extern bool RegisterHotKey(IntPtr hWnd, int id, uint fsModifiers, uint vk);
 
         [DllImport("user32.dll", EntryPoint = "UnregisterHotKey")]
-        private static extern bool UnregisterHotKey(IntPtr hWnd, int id);
+        internal static extern bool UnregisterHotKey(IntPtr hWnd, int id);
 
         public CustomTemp_Brightness()
         {
@@ -38,6 +38,20 @@ namespace AppManager
             // This runs after InitializeForm, so FixedDialog replaces the FixedSingle set there.
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.WindowState = FormWindowState.Normal;
+            // マウスホイールと Up/Down/Ctrl+0 で明るさを変える
+            this.KeyPreview = true;
+            this.MouseWheel += CustomTemp_Brightness_MouseWheel_Func;
+            this.KeyDown += CustomTemp_Brightness_Change_Func;
+        }
+        protected override bool ProcessDialogKey(Keys keyData)
+        {
+            // Up/Down はボタン間の移動に使わず、KeyDown（明るさ変更）に回す
+            if (keyData == Keys.Up || keyData == Keys.Down)
+            {
+                OnKeyDown(new KeyEventArgs(keyData));
+                return true;
+            }
+            return base.ProcessDialogKey(keyData);
         }
         private void InitializeForm()
         {

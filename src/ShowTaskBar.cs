@@ -484,11 +484,10 @@ namespace AppManager
                 GlobalObject_002.SysFileName = GlobalObject_002.DataPath + @"\SystemData_Main.xml";
                 GlobalObject_002.Instance.Read_002(GlobalObject_002.SysFileName);
                 // Both fields take the same value, so the current state and the state at start
-                // agree after this call. The backup is written too, because Read_002 copies it
-                // over the main file and AppEnd_SetTaskBarSetting would read the old state.
+                // agree after this call.
                 GlobalObject_002.Instance.SerializeVar.TaskBarAutoHide = astatus;
                 GlobalObject_002.Instance.SerializeVar.AppStarted_TaskBarAutoHide = astatus;
-                GlobalObject_002.Instance.Write_and_Backup_002(GlobalObject_002.SysFileName, true);
+                GlobalObject_002.Instance.Write_and_Backup_002(GlobalObject_002.SysFileName, false);
             }
             catch (Exception Ex)
             {

@@ -88,6 +88,15 @@ namespace AppManager
             AddButton("明るさクイック調整", (s, e) => ShowQuickBrightness_UserFunc());
             Load += FormMain_Load_Brightness;
             FormClosed += (s, e) => ApplyBrightnessSetting_UserFunc(GlobalObject_002.Instance.SerializeVar.BrightnessSet_END);
+
+            // 音声機能・音声ガイド・音楽
+            AddButton("音声機能設定", (s, e) => FormSpeakSetting.Instance.Show());
+            AddButton("音声ガイド設定", (s, e) => FormEnabledSpeak.Instance.AdjustFormSize(99));
+            AddButton("音楽", btnMusic_Click);
+            panelButtons.Controls.Add(chkEnabledSpeak);
+            chkEnabledSpeak.Click += (s, e) => ShowFormEnabledSpeak();
+            panelButtons.MouseDown += (s, e) => { if (e.Button == MouseButtons.Right) ShowFormEnabledSpeak(); };
+            Load += (s, e) => chkEnabledSpeak.Checked = GlobalObject_002.Instance.SerializeVar.chkLong_FormMainEnabledSpeak || GlobalObject_002.Instance.SerializeVar.chkShort_FormMainEnabledSpeak;
         }
 
         private readonly ShowTaskBar showTaskBar = new ShowTaskBar();
@@ -170,6 +179,27 @@ namespace AppManager
                 }
             }
             base.WndProc(ref m);
+        }
+
+        /// <summary>
+        /// 音声ガイド（ランチャー画面）：FormEnabledSpeak がグループ１に合わせてチェックする
+        /// </summary>
+        public CheckBox chkEnabledSpeak = new CheckBox { Text = "音声ガイド", AutoSize = true, AutoCheck = false };
+
+        // 右クリック：音声ガイド設定（ランチャー画面）をカーソル位置に表示
+        private void ShowFormEnabledSpeak()
+        {
+            FormEnabledSpeak.Instance.Location = Cursor.Position;
+            FormEnabledSpeak.Instance.AdjustFormSize(1);
+        }
+
+        private void btnMusic_Click(object sender, EventArgs e)
+        {
+            if (Form_ON_OFF_Music.Instance == null || Form_ON_OFF_Music.Instance.IsDisposed)
+            {
+                new Form_ON_OFF_Music();
+            }
+            Form_ON_OFF_Music.Instance.Show();
         }
 
         /// <summary>

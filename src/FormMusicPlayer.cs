@@ -46,6 +46,60 @@ namespace AppManager
         private const int SCROLL_INTERVAL = 50;
         private const int SCROLL_AMOUNT = 1;
 
+        // 元に戻す／やり直す：変更前のリスト（パスの並び）
+        private readonly Stack<string[]> undoStack = new Stack<string[]>();
+        private readonly Stack<string[]> redoStack = new Stack<string[]>();
+
+        public FormMusicPlayer()
+        {
+            InitializeComponent();
+
+            // フォームの KeyDown（ショートカット）のため
+            KeyPreview = true;
+            axWindowsMediaPlayer.PlayStateChange += axWindowsMediaPlayer_PlayStateChange;
+            axWindowsMediaPlayer.PlayStateChange += axWmp_PlayStateChange;
+            axWindowsMediaPlayer.PlaylistChange += axWindowsMediaPlayer_PlaylistChange;
+            playlistBox.MouseMove += playlistBox_MouseMove;
+            playlistBox.MouseUp += playlistBox_MouseUp;
+            playlistBox.QueryContinueDrag += playlistBox_QueryContinueDrag;
+            btnAddFirst.AllowDrop = true;
+            btnAddFirst.DragEnter += btnAddFirst_DragEnter;
+            btnAddFirst.DragDrop += btnAddFirst_DragDrop;
+            label1.AllowDrop = true;
+            label1.DragEnter += Label1_DragEnter;
+            label1.DragOver += Label1_DragOver;
+            label1.DragLeave += Label1_DragLeave;
+            label1.DragDrop += Label1_DragDrop;
+        }
+
+        // 現在のリストのパス（順番どおり）
+        private string[] GetCurrentState()
+        {
+            return playlistBox.Items.Cast<object>().Select(item => item.ToString()).ToArray();
+        }
+
+        private void btnUndo_Click(object sender, EventArgs e)
+        {
+            if (undoStack.Count > 0)
+            {
+                redoStack.Push(GetCurrentState());
+                UpdatePlaylist(undoStack.Pop());
+                UpdatePlaylist();
+                ItemsCnt();
+            }
+        }
+
+        private void btnRedo_Click(object sender, EventArgs e)
+        {
+            if (redoStack.Count > 0)
+            {
+                undoStack.Push(GetCurrentState());
+                UpdatePlaylist(redoStack.Pop());
+                UpdatePlaylist();
+                ItemsCnt();
+            }
+        }
+
         /// <summary>
         /// Applies the saved volume to this player. Values outside 0–100 are ignored, and COM
         /// errors are swallowed.
@@ -661,7 +715,7 @@ namespace AppManager
         private void SaveCurrentState()
         {
             currentMedia = axWindowsMediaPlayer.currentMedia;
-            currentPosition = axWindowsMediaPlayer.Ctlcontrols.currentPosition;
+            KeepcurrentPosition = axWindowsMediaPlayer.Ctlcontrols.currentPosition;
         }
 
         /// <summary>
@@ -1017,7 +1071,7 @@ namespace AppManager
         /// <summary>
         /// Stops playback, takes an undo snapshot, and then opens the file dialog. Cancelling the
         /// dialog still leaves an undo entry. Chosen files are appended without a duplicate check
-        /// and the player playlist is not rebuilt here.
+        /// and the player playlist is rebuilt.
         /// </summary>
         private void addButton_Click(object sender, EventArgs e)
         {
@@ -1050,6 +1104,7 @@ namespace AppManager
                 {
                     playlistBox.Items.Add(file);
                 }
+                UpdatePlaylist();
             }
             ItemsCnt();
         }
@@ -1127,7 +1182,7 @@ namespace AppManager
             }
 
             // Ctrl + Z でUndo
-            if (e.KeyCode == Keys.Z && e.Control)
+            if (e.KeyCode == Keys.Z && e.Control && !e.Shift)
             {
                 isPlayButtonClicked = false;
                 btnUndo_Click(sender, e);
@@ -2143,13 +2198,13 @@ namespace AppManager
 
 
         /// <summary>
-        /// Clear stops playback, takes an undo snapshot, and empties the list. playlist is set to
-        /// null first, so UpdatePlaylist fails inside its catch and resets all positions.
+        /// Clear stops playback, takes an undo snapshot, and empties the list and the player's
+        /// playlist, so later adds fill the same playlist again.
         /// </summary>
         private void btnClear_Click(object sender, EventArgs e)
         {
             isPlayButtonClicked = false;
-            playlist = null;
+            playlist?.clear();
             currentMedia = null;
             currentPosition = 0;
             axWindowsMediaPlayer.Ctlcontrols.stop();
@@ -3027,10 +3082,10 @@ namespace AppManager
                         currentIndex = playlistBox.Items.Count; // Insert at the end for safety.
                     }
 
-                    // After this increment, currentIndex can equal Count + 1 when the pointer was
-                    // below the last row. Insert is only reached when AddLastRow is false and the
-                    // list is not empty.
-                    currentIndex += 1;
+                    // After this increment, a pointer below the last row (index Count) appends at
+                    // Count. Insert is only reached when AddLastRow is false and the list is not
+                    // empty.
+                    currentIndex = Math.Min(currentIndex + 1, playlistBox.Items.Count);
 
                     // existingItems is filled from the current list and grows as files are added.
                     // With chkUnique checked, repeats within the same drop are skipped as well as

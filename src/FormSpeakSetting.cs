@@ -165,7 +165,7 @@ namespace AppManager
         private void FormSpeakSetting_FormClosing(object sender, FormClosingEventArgs e)
         {
             // セッション終了中でなければ、音楽フォームを再表示する
-            if (!GlobalObject.Instance.SerializeVar.Form_Main_SystemEvents_SessionEnding_FLG)
+            if (!GlobalObject_002.Instance.SerializeVar.Form_Main_SystemEvents_SessionEnding_FLG)
             {
                 if (Form_ON_OFF_Music.Instance != null && !Form_ON_OFF_Music.Instance.IsDisposed)
                 {
@@ -212,7 +212,7 @@ namespace AppManager
             )
             {
                 // 「すべてのフォーム：音声ガイドのoff」設定がある場合は、何も返しないように
-                if (GlobalObject.Instance.SerializeVar.chkAllFormDisabledSpeak)
+                if (GlobalObject_002.Instance.SerializeVar.chkAllFormDisabledSpeak)
                 {
                     return "";
                 }
@@ -236,7 +236,7 @@ namespace AppManager
         }
 
         // 包括的な関数：指定したメッセージを音声合成で発話、読み上げ完了まで待機できるように、非同期で実装
-        public async Task<bool> SpeakMessageAsync(string message, bool alwaysSpeakFlag, Form owner = null)
+        public async Task<bool> SpeakMessageAsync(string message, bool speakReset, Form owner = null)
         {
             // A null owner keeps the owner from an earlier call, so later show and hide calls
             // still reach that form.
@@ -256,7 +256,7 @@ namespace AppManager
             }
 
             // 如果用户设置了“すべてのフォーム：音声ガイドのoff”，就不播放音频
-            if (GlobalObject.Instance.SerializeVar.chkAllFormDisabledSpeak)
+            if (GlobalObject_002.Instance.SerializeVar.chkAllFormDisabledSpeak)
             {
                 // With speech disabled everywhere, any ongoing speech is stopped and the flag is
                 // marked complete so waiting callers do not block.
@@ -293,9 +293,9 @@ namespace AppManager
             messageCount[message]++;
 
             // Example: the third request for the same text gives a count of 3, which is above
-            // MAX_COUNT, so it is skipped unless alwaysSpeakFlag is true. The count still
+            // MAX_COUNT, so it is skipped unless speakReset is true. The count still
             // increases on forced speech.
-            if (messageCount[message] <= MAX_COUNT || alwaysSpeakFlag)
+            if (messageCount[message] <= MAX_COUNT || speakReset)
             {
                 // 強制停止現在的讀取
                 // synthesizer被释放时会崩溃。
@@ -378,8 +378,8 @@ namespace AppManager
         }
 
         /// <summary>
-        /// Blocking version: it sleeps the calling thread, so on the UI thread the form stops
-        /// responding for up to 10 seconds.
+        /// Blocking version: it waits on the calling thread for up to 10 seconds, handling window
+        /// messages meanwhile so the posted SpeakCompleted can arrive.
         /// </summary>
         public bool SpeakMessage(string message, bool always_speak_flag)
         {
@@ -393,7 +393,7 @@ namespace AppManager
             }
 
             // 如果用户设置了“すべてのフォーム：音声ガイドのoff”，就不播放音频
-            if (GlobalObject.Instance.SerializeVar.chkAllFormDisabledSpeak)
+            if (GlobalObject_002.Instance.SerializeVar.chkAllFormDisabledSpeak)
             {
                 synthesizer.SpeakAsyncCancelAll();
                 isPlaybackCompleted = true;
@@ -472,7 +472,11 @@ namespace AppManager
         private void Synthesizer_SpeakCompleted(object sender, SpeakCompletedEventArgs e)
         {
             isPlaybackCompleted = true;
-            SetSpeechGuideText("");
+            // 既に空なら前の案内を残す（一時停止の完了で消さない）
+            if (speechGuideText != "")
+            {
+                SetSpeechGuideText("");
+            }
             if (_speakOwner != null)
             {
                 HideSpeakSmallWindow(_speakOwner);
@@ -494,6 +498,7 @@ namespace AppManager
                 {
                     return true;
                 }
+                Application.DoEvents();
                 System.Threading.Thread.Sleep(waitInterval);
                 maxWaitTime -= waitInterval;
             }

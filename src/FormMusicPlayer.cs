@@ -3082,10 +3082,10 @@ namespace AppManager
                         currentIndex = playlistBox.Items.Count; // Insert at the end for safety.
                     }
 
-                    // After this increment, a pointer below the last row (index Count) appends at
-                    // Count. Insert is only reached when AddLastRow is false and the list is not
-                    // empty.
-                    currentIndex = Math.Min(currentIndex + 1, playlistBox.Items.Count);
+                    // After this increment, currentIndex can equal Count + 1 when the pointer was
+                    // below the last row; the Insert below clamps it to the end of the list. Insert
+                    // is only reached when AddLastRow is false and the list is not empty.
+                    currentIndex += 1;
 
                     // existingItems is filled from the current list and grows as files are added.
                     // With chkUnique checked, repeats within the same drop are skipped as well as
@@ -3115,7 +3115,7 @@ namespace AppManager
                             }
                             else
                             {
-                                playlistBox.Items.Insert(currentIndex++, file);
+                                playlistBox.Items.Insert(Math.Min(currentIndex++, playlistBox.Items.Count), file);
 
                                 existingItems.Add(file);
                             }

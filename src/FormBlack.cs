@@ -49,6 +49,9 @@ namespace AppManager
                 if (Instance == this) Instance = null;
                 MonitorPanelManager.Instance?.SyncPrimaryPanelWithBlack_UserFunc();
             };
+            // 明るさの自動調整：液晶保護の開始時と終了時の明るさにする
+            Load += (s, e) => FormMain.ApplyBrightnessSetting_UserFunc(GlobalObject_002.Instance.SerializeVar.BrightnessSet_Before);
+            FormClosed += (s, e) => FormMain.ApplyBrightnessSetting_UserFunc(GlobalObject_002.Instance.SerializeVar.BrightnessSet_After);
         }
 
         public static FormBlack GetExistingInstance_UserFunc()

@@ -122,6 +122,26 @@ namespace AppManager.Tests
         }
 
         [Fact]
+        public void ProtectionStartAndEnd_WithFlagOn_SetBeforeThenAfter()
+        {
+            var v = GlobalObject_002.Instance.SerializeVar = new GlobalObject_002.SerializeVarClass();
+            v.BrightnessSetFLG = true;
+            v.BrightnessSet_Before = 12;
+            v.BrightnessSet_After = 33;
+            using (var main = new FormMain())
+            {
+                main.StartAllBlackForms_UserFunc();
+                BlackScreenTests.Pump(100);
+                Assert.Equal(12, Monitor());
+                main.DismissAllBlackFormsByUser_UserFunc();
+                BlackScreenTests.Pump(100);
+                Assert.Equal(33, Monitor());
+            }
+            BlackScreenTests.CloseAll();
+            GlobalObject_002.Instance.SerializeVar = new GlobalObject_002.SerializeVarClass();
+        }
+
+        [Fact]
         public void CustomNumericUpDown_RaisesUpButtonClickedOncePerUpButton()
         {
             using (var updown = new CustomNumericUpDown())

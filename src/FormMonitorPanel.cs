@@ -43,9 +43,12 @@ namespace AppManager
             lblStatus.AutoSize = true;
             lblStatus.Location = new Point(8, 46);
             lblStatus.Text = _monitorKey;
+            // ラベルは全面の下敷きパネルに置き、動いてもボタンの上には来ないようにする
+            var labelHost = new Panel { Dock = DockStyle.Fill };
+            labelHost.Controls.Add(lblStatus);
             Controls.Add(btnBlack);
             Controls.Add(btnRelease);
-            Controls.Add(lblStatus);
+            Controls.Add(labelHost);
 
             // ラベルを時々動かす（焼き付き対策）
             _labelMover = new BurnInStatusLabelMover(this, lblStatus);

@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
+using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
@@ -19,6 +23,14 @@ namespace AppManager
 
         private readonly FlowLayoutPanel panelButtons = new FlowLayoutPanel();
 
+        private readonly ListView listProcess = new ListView { Dock = DockStyle.Bottom, Height = 160, View = View.Details, CheckBoxes = true, FullRowSelect = true, MultiSelect = false, HideSelection = false };
+
+        /// <summary>
+        /// オフタイマーをセットしたリスト内のプログラム
+        /// </summary>
+        private readonly List<ProcessInfo> offTimerList = new List<ProcessInfo>();
+        private readonly Timer timerOffTimer = new Timer { Interval = 1000 };
+
         public FormMain()
         {
             Instance = this;
@@ -30,6 +42,19 @@ namespace AppManager
             panelButtons.Dock = DockStyle.Fill;
             panelButtons.Padding = new Padding(8);
             Controls.Add(panelButtons);
+
+            AddButton("設定データのバックアップ＆復元", btnCopySystemDataFile_Click);
+            AddButton("クイック実行", btnQuickExec_Click);
+            AddButton("追加", btnAddProcess_Click);
+            AddButton("削除", btnDeleteProcess_Click);
+            AddButton("アラーム設定", btnOnTimerSetting_Click);
+            // リスト（OFFタイマーの✔とファイル名）
+            listProcess.Columns.Add("OFFタイマー", 90);
+            listProcess.Columns.Add("ファイル名", 360);
+            listProcess.ItemChecked += listProcess_ItemChecked;
+            Controls.Add(listProcess);
+            ClientSize = new Size(ClientSize.Width, ClientSize.Height + listProcess.Height);
+            timerOffTimer.Tick += timerOffTimer_Tick;
 
             Load += FormMain_Load;
             FormClosed += FormMain_FormClosed;
@@ -44,6 +69,107 @@ namespace AppManager
             AddButton("マップ全表示", (s, e) => DisplayMapManager.ShowAll(this));
             AddButton("マップ閉じる", (s, e) => DisplayMapManager.CloseAll());
             AddButton("ディスプレイ識別", async (s, e) => await WindowsDisplayIdentificationHelper_UserFunc.ShowAndIdentifyAsync_UserFunc(Screen.FromControl(this), this));
+            // デスクトップアイコンとタスクバー
+            AddButton("アイコンを画面内に戻す", (s, e) => DesktopIconRecovery.ClampAllIconsIntoVirtualScreen());
+            AddButton("アイコンの大きさを保存", btnSaveIconZoom_Click);
+            AddButton("アイコンの大きさを復元", btnRestoreIconZoom_Click);
+            cbTaskBarAutoHide.Text = "タスクバーを自動的に隠す";
+            cbTaskBarAutoHide.AutoSize = true;
+            panelButtons.Controls.Add(cbTaskBarAutoHide);
+            Load += (s, e) =>
+            {
+                // 起動時のタスクバーの状態を記録し、終了時に戻す
+                showTaskBar.GetTaskBarInfo();
+                cbTaskBarAutoHide.Checked = GlobalObject_002.Instance.SerializeVar.TaskBarAutoHide;
+                cbTaskBarAutoHide.CheckedChanged += cbTaskBarAutoHide_CheckedChanged;
+            };
+            FormClosed += (s, e) => showTaskBar.AppEnd_SetTaskBarSetting();
+            AddButton("明るさ設定", (s, e) => CustomOption_Brightness.Instance.ShowDialog(this));
+            AddButton("明るさクイック調整", (s, e) => ShowQuickBrightness_UserFunc());
+            Load += FormMain_Load_Brightness;
+            FormClosed += (s, e) => ApplyBrightnessSetting_UserFunc(GlobalObject_002.Instance.SerializeVar.BrightnessSet_END);
+        }
+
+        private readonly ShowTaskBar showTaskBar = new ShowTaskBar();
+        private readonly CheckBox cbTaskBarAutoHide = new CheckBox();
+        private DesktopIconZoomHelper_UserFunc.DesktopIconZoomState iconZoom;
+
+        private void cbTaskBarAutoHide_CheckedChanged(object sender, EventArgs e)
+        {
+            if (cbTaskBarAutoHide.Checked) showTaskBar.TaskBar_AutoHide_ON_Setting();
+            else showTaskBar.TaskBar_AutoHide_OFF_Setting();
+        }
+
+        private void btnSaveIconZoom_Click(object sender, EventArgs e)
+        {
+            iconZoom = DesktopIconZoomHelper_UserFunc.CaptureCurrentZoom_UserFunc();
+            if (!iconZoom.IsValid) MessageBox.Show(this, "アイコンの大きさを取得できませんでした。", Text);
+        }
+
+        private void btnRestoreIconZoom_Click(object sender, EventArgs e)
+        {
+            if (!DesktopIconZoomHelper_UserFunc.RestoreZoom_UserFunc(iconZoom))
+                MessageBox.Show(this, "アイコンの大きさを復元できませんでした。", Text);
+        }
+
+        // ---- 明るさ（Ctrl + LL で明るさクイック調整）----
+        private DateTime lastCtrlLTime = DateTime.MinValue;
+
+        private void FormMain_Load_Brightness(object sender, EventArgs e)
+        {
+            ApplyCtrlLHotKey(GlobalObject_002.Instance.SerializeVar.chkLoad_CustomTemp_Brightness_Ctrl_LL);
+            ApplyBrightnessSetting_UserFunc(GlobalObject_002.Instance.SerializeVar.BrightnessSet_END);
+        }
+
+        /// <summary>
+        /// 明るさの自動調整が ON の時だけ、指定の明るさにする
+        /// </summary>
+        public static void ApplyBrightnessSetting_UserFunc(int percent)
+        {
+            if (GlobalObject_002.Instance.SerializeVar.BrightnessSetFLG)
+            {
+                new BrightnessController().SetBrightness(percent);
+            }
+        }
+
+        private void ShowQuickBrightness_UserFunc()
+        {
+            CustomTemp_Brightness.Instance.Show();
+            CustomTemp_Brightness.Instance.Activate();
+        }
+
+        /// <summary>
+        /// Ctrl + L をメイン画面のグローバルホットキーとして登録／解除する
+        /// </summary>
+        public void ApplyCtrlLHotKey(bool enable)
+        {
+            if (enable)
+            {
+                CustomTemp_Brightness.RegisterHotKey(Handle, CustomTemp_Brightness.HOTKEY_ID_CTRL_L, CustomTemp_Brightness.MOD_CONTROL, (uint)Keys.L);
+            }
+            else
+            {
+                CustomTemp_Brightness.UnregisterHotKey(Handle, CustomTemp_Brightness.HOTKEY_ID_CTRL_L);
+            }
+        }
+
+        protected override void WndProc(ref Message m)
+        {
+            // Ctrl + L が素早く２回来たら明るさクイック調整を開く
+            if (m.Msg == CustomTemp_Brightness.WM_HOTKEY && m.WParam.ToInt32() == CustomTemp_Brightness.HOTKEY_ID_CTRL_L)
+            {
+                DateTime now = DateTime.Now;
+                if ((now - lastCtrlLTime).TotalMilliseconds <= SystemInformation.DoubleClickTime)
+                {
+                    lastCtrlLTime = DateTime.MinValue;
+                    ShowQuickBrightness_UserFunc();
+                }
+                else
+                {
+                    lastCtrlLTime = now;
+                }
+            }
+            base.WndProc(ref m);
         }
 
         /// <summary>
@@ -63,6 +189,202 @@ namespace AppManager
             FileManager.CheckExistDirectoryAndCreate(GlobalObject_002.DataPath);
             GlobalObject_002.SysFileName = GlobalObject_002.DataPath + "\\SystemData_Main.xml";
             GlobalObject_002.Instance.Read_002(GlobalObject_002.SysFileName);
+
+            // 現在のスロットを読み込み、起動時の設定（スロット 0）として保存する
+            ReadSystemData_UserFunc();
+            GlobalObject.Instance.SystemData.Write(GlobalObject.DataPath + "\\SystemData_0.xml");
+        }
+
+        /// <summary>
+        /// 現在のスロット（Select_Setting_Num）の設定データを GlobalObject.Instance.SystemData に読み込む。
+        /// ファイルが無ければ空のリストで作成する。
+        /// </summary>
+        public void ReadSystemData_UserFunc()
+        {
+            GlobalObject.DataPath = AppTool.GetRootFolder() + "\\Data";
+            FileManager.CheckExistDirectoryAndCreate(GlobalObject.DataPath);
+            GlobalObject.SysFileName = GlobalObject.DataPath + "\\SystemData_" + GlobalObject_002.Instance.SerializeVar.Select_Setting_Num + ".xml";
+            if (!File.Exists(GlobalObject.SysFileName))
+            {
+                GlobalObject.Instance.SystemData = new SystemData();
+                GlobalObject.Instance.SystemData.Write(GlobalObject.SysFileName);
+            }
+            GlobalObject.Instance.SystemData.Read(GlobalObject.SysFileName);
+            ShowProcessList_UserFunc();
+        }
+
+        private void btnCopySystemDataFile_Click(object sender, EventArgs e)
+        {
+            using (var dlg = new CopySystemDataFile())
+            {
+                dlg.ShowDialog(this);
+            }
+            // ダイアログは全スロットを読み込むので、現在のスロットを読み直す
+            ReadSystemData_UserFunc();
+        }
+
+        /// <summary>
+        /// リスト（現在のスロットのプログラム）を表示する
+        /// </summary>
+        private void ShowProcessList_UserFunc()
+        {
+            listProcess.Items.Clear();
+            foreach (ProcessInfo info in GlobalObject.Instance.SystemData.ProcessList)
+            {
+                var item = new ListViewItem("") { Tag = info, Checked = info.EnableOffTimer };
+                item.SubItems.Add(info.FileName);
+                listProcess.Items.Add(item);
+            }
+        }
+
+        /// <summary>
+        /// リストを現在のスロットのファイルに書き戻す
+        /// </summary>
+        private void WriteSystemData_UserFunc()
+        {
+            GlobalObject.Instance.SystemData.Write(GlobalObject.SysFileName);
+        }
+
+        private void listProcess_ItemChecked(object sender, ItemCheckedEventArgs e)
+        {
+            var info = (ProcessInfo)e.Item.Tag;
+            if (info.EnableOffTimer != e.Item.Checked)
+            {
+                info.EnableOffTimer = e.Item.Checked;
+                WriteSystemData_UserFunc();
+            }
+        }
+
+        private void btnAddProcess_Click(object sender, EventArgs e)
+        {
+            using (var dlg = new OpenFileDialog { Title = "追加するプログラム", Filter = "プログラム (*.exe)|*.exe|すべてのファイル (*.*)|*.*" })
+            {
+                if (dlg.ShowDialog(this) != DialogResult.OK)
+                {
+                    return;
+                }
+                GlobalObject.Instance.SystemData.ProcessList.Add(new ProcessInfo { FileName = dlg.FileName });
+            }
+            WriteSystemData_UserFunc();
+            ShowProcessList_UserFunc();
+        }
+
+        private void btnDeleteProcess_Click(object sender, EventArgs e)
+        {
+            if (listProcess.SelectedItems.Count == 0)
+            {
+                Console.Beep();
+                return;
+            }
+            GlobalObject.Instance.SystemData.ProcessList.Remove((ProcessInfo)listProcess.SelectedItems[0].Tag);
+            WriteSystemData_UserFunc();
+            ShowProcessList_UserFunc();
+        }
+
+        private void btnOnTimerSetting_Click(object sender, EventArgs e)
+        {
+            if (listProcess.SelectedItems.Count == 0)
+            {
+                Console.Beep();
+                return;
+            }
+            using (var dlg = new FormOnTimerSetting((ProcessInfo)listProcess.SelectedItems[0].Tag))
+            {
+                if (dlg.ShowDialog(this) != DialogResult.OK)
+                {
+                    return;
+                }
+            }
+            WriteSystemData_UserFunc();
+            ShowProcessList_UserFunc();
+        }
+
+        /// <summary>
+        /// OFFタイマーに✔のあるリスト内のプログラムごとにオフタイマーをセットし直す。１つも無ければ false。
+        /// </summary>
+        public bool EnableOffTimer_Func()
+        {
+            offTimerList.Clear();
+            offTimerList.AddRange(GlobalObject.Instance.SystemData.ProcessList.Where(info => info.EnableOffTimer));
+            timerOffTimer.Enabled = offTimerList.Count > 0;
+            return offTimerList.Count > 0;
+        }
+
+        private void timerOffTimer_Tick(object sender, EventArgs e)
+        {
+            foreach (ProcessInfo info in offTimerList.ToArray())
+            {
+                // 時刻設定は OffTime、時間設定は設定した時刻の OffTimeMin 分後
+                DateTime due;
+                if (info.EnableOffTimerTime)
+                {
+                    due = info.OffTime;
+                }
+                else if (info.EnableOffTimerTerm)
+                {
+                    due = info.OffTimeSetTime.AddMinutes(info.OffTimeMin);
+                }
+                else
+                {
+                    continue;
+                }
+                if (DateTime.Now < due)
+                {
+                    continue;
+                }
+                foreach (Process p in Process.GetProcessesByName(Path.GetFileNameWithoutExtension(info.FileName)))
+                {
+                    // メインウィンドウの無いものは終了させる
+                    if (p.MainWindowHandle == IntPtr.Zero)
+                    {
+                        p.Kill();
+                    }
+                    else
+                    {
+                        p.CloseMainWindow();
+                    }
+                }
+                offTimerList.Remove(info);
+            }
+            timerOffTimer.Enabled = offTimerList.Count > 0;
+        }
+
+        private void btnQuickExec_Click(object sender, EventArgs e)
+        {
+            using (var dlg = new ClickOption_QuickExec())
+            {
+                // オフタイマーはダイアログの OK で（EnableOffTimer_Func）セット済み
+                if (dlg.ShowDialog(this) != DialogResult.OK)
+                {
+                    return;
+                }
+                if (dlg.boolBootUp)
+                {
+                    BootUpProcessList_UserFunc();
+                }
+            }
+        }
+
+        /// <summary>
+        /// リスト内の起動していないプログラムを起動する（位置・サイズは持たないので復元しない）
+        /// </summary>
+        private void BootUpProcessList_UserFunc()
+        {
+            foreach (ProcessInfo info in GlobalObject.Instance.SystemData.ProcessList)
+            {
+                if (Process.GetProcessesByName(Path.GetFileNameWithoutExtension(info.FileName)).Length > 0)
+                {
+                    continue;
+                }
+                try
+                {
+                    Process.Start(info.FileName);
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine("起動できません: " + info.FileName + " : " + ex.Message);
+                }
+            }
         }
 
         private void SystemEvents_SessionEnding(object sender, SessionEndingEventArgs e)

@@ -8,7 +8,6 @@ using Xunit;
 
 namespace AppManager.Tests
 {
-    [Collection("Forms")]
     public class BlackScreenTests
     {
         internal static void Pump(int ms)

@@ -8,7 +8,6 @@ using Xunit;
 
 namespace AppManager.Tests
 {
-    [Collection("Forms")]
     public class DisplayMapTests
     {
         [Fact]

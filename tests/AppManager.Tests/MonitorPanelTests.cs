@@ -9,7 +9,6 @@ using Xunit;
 
 namespace AppManager.Tests
 {
-    [Collection("Forms")]
     public class MonitorPanelTests
     {
         private static Screen Second => Screen.AllScreens.First(s => !s.Primary);

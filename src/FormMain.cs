@@ -71,6 +71,8 @@ namespace AppManager
             AddButton("ディスプレイ識別", async (s, e) => await WindowsDisplayIdentificationHelper_UserFunc.ShowAndIdentifyAsync_UserFunc(Screen.FromControl(this), this));
             // デスクトップアイコンとタスクバー
             AddButton("アイコンを画面内に戻す", (s, e) => DesktopIconRecovery.ClampAllIconsIntoVirtualScreen());
+            AddButton("アイコン配置を保存", btnSaveIconLayout_Click);
+            AddButton("アイコン配置を復元", btnRestoreIconLayout_Click);
             AddButton("アイコンの大きさを保存", btnSaveIconZoom_Click);
             AddButton("アイコンの大きさを復元", btnRestoreIconZoom_Click);
             cbTaskBarAutoHide.Text = "タスクバーを自動的に隠す";
@@ -94,6 +96,54 @@ namespace AppManager
         {
             if (cbTaskBarAutoHide.Checked) showTaskBar.TaskBar_AutoHide_ON_Setting();
             else showTaskBar.TaskBar_AutoHide_OFF_Setting();
+        }
+
+        private static DesktopLayoutStore IconLayoutStore =>
+            new DesktopLayoutStore(AppTool.GetRootFolder() + "\\Data\\DesktopLayoutHistory.xml");
+
+        /// <summary>
+        /// 今のアイコン配置を全ディスプレイ分（"__ALL__"）として履歴に加える
+        /// </summary>
+        private void btnSaveIconLayout_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                IconLayoutStore.AddBackupStrict_UserFunc(new DesktopLayoutEntry
+                {
+                    MonitorId = DesktopLayoutStore.AllDisplaysKey,
+                    IsAllDisplays = true,
+                    Icons = DesktopIconInterop.GetAllDesktopIcons().ConvertAll(x => new DesktopIconPos
+                    {
+                        Name = x.Name,
+                        Identity = x.Identity,
+                        X = x.ScreenPoint.X,
+                        Y = x.ScreenPoint.Y
+                    })
+                });
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, "アイコン配置を保存できませんでした。\n" + ex.Message, Text);
+            }
+        }
+
+        /// <summary>
+        /// いちばん新しい "__ALL__" の配置へアイコンを戻す
+        /// </summary>
+        private void btnRestoreIconLayout_Click(object sender, EventArgs e)
+        {
+            var entries = IconLayoutStore.GetByMonitor(DesktopLayoutStore.AllDisplaysKey);
+            if (entries.Count == 0)
+            {
+                MessageBox.Show(this, "保存されたアイコン配置がありません。", Text);
+                return;
+            }
+            DesktopIconInterop.ApplyIconPositions(entries[0].Icons.ConvertAll(x => new DesktopIconInterop.DesktopIcon
+            {
+                Name = x.Name,
+                Identity = x.Identity,
+                ScreenPoint = new Point(x.X, x.Y)
+            }));
         }
 
         private void btnSaveIconZoom_Click(object sender, EventArgs e)

@@ -43,6 +43,39 @@ namespace AppManager.Tests
         }
 
         [Fact]
+        public void SaveMoveRestore_PutsIconsBack()
+        {
+            File.Delete(AppTool.GetRootFolder() + "/Data/DesktopLayoutHistory.xml");
+            string file = WriteDesktop("100 100 メモ.txt\n300 200 ゴミ箱\n");
+            using (var form = ShowMain())
+            {
+                Click(form, "アイコン配置を保存");
+                File.WriteAllText(file, "500 500 メモ.txt\n600 600 ゴミ箱\n");
+                Click(form, "アイコン配置を復元");
+                form.Close();
+            }
+            Environment.SetEnvironmentVariable("APPMANAGER_DESKTOP_ICONS", null);
+            Assert.Equal(new[] { "100 100 メモ.txt", "300 200 ゴミ箱" }, File.ReadAllLines(file));
+        }
+
+        [Fact]
+        public void SixteenthAllDisplaysBackup_DropsTheOldest()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xml");
+            var store = new DesktopLayoutStore(file);
+            var first = DateTime.Now.AddHours(-1);
+            var entries = Enumerable.Range(0, 16).Select(i => new DesktopLayoutEntry
+            {
+                MonitorId = DesktopLayoutStore.AllDisplaysKey,
+                LastUsedAt = first.AddMinutes(i)
+            }).ToList();
+            entries.ForEach(store.AddBackupStrict_UserFunc);
+            var kept = store.Load().Items.Select(x => x.Id).ToList();
+            File.Delete(file);
+            Assert.Equal(entries.Skip(1).Select(x => x.Id), kept);
+        }
+
+        [Fact]
         public void TaskBar_AutoHideAtStart_OffByCheckBox_BackOnAtExit()
         {
             var bar = new ShowTaskBar();

@@ -120,7 +120,8 @@ intptr_t SendMessageA(intptr_t h, unsigned msg, intptr_t w, intptr_t l)
 }
 
 int EnumDisplayDevicesW(const void *dev, unsigned n, void *dd, unsigned flags) { return 0; }
-void *MonitorFromPoint(POINT pt, unsigned flags) { return 0; }
+/* One monitor here: every point is on it (the DEFAULTTO flags give it too). */
+void *MonitorFromPoint(POINT pt, unsigned flags) { return (void *)1; }
 int GetMonitorInfoA(void *mon, void *info) { return 0; }
 int GetWindowRect(void *h, RECT *rc) { return 0; }
 int EnumWindows(void *proc, intptr_t l) { return 1; }

@@ -94,12 +94,13 @@ namespace AppManager.Tests
         [Fact]
         public void Export_WritesNamedM3u8_AndRecordsTheName()
         {
-            Directory.CreateDirectory(Path.Combine(Application.StartupPath, "Data"));
             string target = DataDir + "/Music_OFF-Timer_Data/テスト出力.m3u8";
             File.Delete(target);
             using (var dialog = new SaveFileName_Dlg())
             using (var yes = new Timer { Interval = 200 })
             {
+                // Application.StartupPath is the test runner's folder here; the program's folder under the app.
+                typeof(SaveFileName_Dlg).GetField("PlaylistsNameFilePath", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dialog, DataDir + "/PlayListsName.txt");
                 dialog.UpdatePlaylist(Files);
                 foreach (string box in new[] { "chkDate", "chkWindowsMediaPlayer", "chkITunes", "chkFoobar2000" })
                 {
@@ -111,7 +112,7 @@ namespace AppManager.Tests
                 SpeechTests.Call(dialog, "btnSave_Click");
             }
             Assert.All(Files, f => Assert.Contains(f, File.ReadAllText(target)));
-            Assert.Equal("テスト出力", File.ReadLines(Path.Combine(Application.StartupPath, "Data", "PlayListsName.txt")).First());
+            Assert.Equal("テスト出力", File.ReadLines(DataDir + "/PlayListsName.txt").First());
         }
 
         [Fact]

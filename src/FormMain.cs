@@ -412,6 +412,10 @@ namespace AppManager
                 {
                     BootUpProcessList_UserFunc();
                 }
+                if (dlg.boolExecFormBlack)
+                {
+                    StartAllBlackForms_UserFunc();
+                }
             }
         }
 

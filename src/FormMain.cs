@@ -442,6 +442,10 @@ namespace AppManager
                 {
                     BootUpProcessList_UserFunc();
                 }
+                if (dlg.boolExecFormBlack)
+                {
+                    StartAllBlackForms_UserFunc();
+                }
             }
         }
 

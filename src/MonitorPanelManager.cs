@@ -785,6 +785,8 @@ namespace AppManager
                     {
                         if (fb != null && !fb.IsDisposed)
                         {
+                            // 先に隠す：黒画面の VisibleChanged が、表示時に閉じた操作パネルを戻す（Close だけでは来ない）
+                            fb.Hide();
                             fb.Close();
                             fb.Dispose();
                         }

@@ -48,8 +48,8 @@ namespace AppManager.Tests
             Assert.Equal(Second.DeviceName, Assert.Single(BlackScreenTests.VisibleBlackScreens()).AttachedScreen.DeviceName);
             Assert.True(PanelOn(Second) == null || !PanelOn(Second).Visible);
 
-            // その画面の操作パネルは黒画面が閉じたので、黒画面のダブルクリックで解除する
-            BlackScreenTests.DoubleClick(BlackScreenTests.VisibleBlackScreens()[0]);
+            // パネル自身の ReleaseRequested で解除する（パネルは黒画面が閉じているのでイベントを直接上げる）
+            ((Action<string>)typeof(FormMonitorPanel).GetField("ReleaseRequested", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel))(MonitorKeyUtil.GetKey(Second));
             BlackScreenTests.Pump(100);
             Assert.Empty(BlackScreenTests.VisibleBlackScreens());
             Assert.True(PanelOn(Second).Visible);

@@ -735,6 +735,8 @@ namespace AppManager
             /// 保存直前にスクリーン作業領域へ収める。
             panel.ConstrainToTargetScreen_UserFunc();
             panel.SaveOperationPosition_UserFunc();
+            // パネルが書いた位置を手元の設定にも取り込む（古い写しを次の保存で書き戻さない）
+            _settings = LoadSettingsSafely_UserFunc();
         }
 
         public void ShowBlack(string monitorKey)

@@ -98,6 +98,10 @@ namespace AppManager.Tests
             Rectangle wa = Second.WorkingArea;
             panel.Location = new Point(wa.Left + 150, wa.Top + 90);
             typeof(Form).GetMethod("OnResizeEnd", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { EventArgs.Empty });
+            // ドラッグの後で管理側が設定を保存しても（まだ見ていない画面が来たとき）位置は残る
+            var settings = (MonitorsSettings)typeof(MonitorPanelManager).GetField("_settings", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mgr);
+            settings.Profiles.RemoveAll(p => p.MonitorKey == MonitorKeyUtil.GetKey(Screen.PrimaryScreen));
+            mgr.BuildOrUpdate();
             mgr.Dispose();
             BlackScreenTests.CloseAll();
 

@@ -48,8 +48,8 @@ namespace AppManager.Tests
             Assert.Equal(Second.DeviceName, Assert.Single(BlackScreenTests.VisibleBlackScreens()).AttachedScreen.DeviceName);
             Assert.True(PanelOn(Second) == null || !PanelOn(Second).Visible);
 
-            // その画面の操作パネルは黒画面が閉じたので、黒画面のダブルクリックで解除する
-            BlackScreenTests.DoubleClick(BlackScreenTests.VisibleBlackScreens()[0]);
+            // パネル自身の ReleaseRequested で解除する（パネルは黒画面が閉じているのでイベントを直接上げる）
+            ((Action<string>)typeof(FormMonitorPanel).GetField("ReleaseRequested", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel))(MonitorKeyUtil.GetKey(Second));
             BlackScreenTests.Pump(100);
             Assert.Empty(BlackScreenTests.VisibleBlackScreens());
             Assert.True(PanelOn(Second).Visible);
@@ -98,6 +98,10 @@ namespace AppManager.Tests
             Rectangle wa = Second.WorkingArea;
             panel.Location = new Point(wa.Left + 150, wa.Top + 90);
             typeof(Form).GetMethod("OnResizeEnd", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { EventArgs.Empty });
+            // ドラッグの後で管理側が設定を保存しても（まだ見ていない画面が来たとき）位置は残る
+            var settings = (MonitorsSettings)typeof(MonitorPanelManager).GetField("_settings", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mgr);
+            settings.Profiles.RemoveAll(p => p.MonitorKey == MonitorKeyUtil.GetKey(Screen.PrimaryScreen));
+            mgr.BuildOrUpdate();
             mgr.Dispose();
             BlackScreenTests.CloseAll();
 

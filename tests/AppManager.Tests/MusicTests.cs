@@ -95,6 +95,7 @@ namespace AppManager.Tests
         public void Export_WritesNamedM3u8_AndRecordsTheName()
         {
             string target = DataDir + "/Music_OFF-Timer_Data/テスト出力.m3u8";
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
             File.Delete(target);
             using (var dialog = new SaveFileName_Dlg())
             using (var yes = new Timer { Interval = 200 })

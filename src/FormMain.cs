@@ -269,6 +269,12 @@ namespace AppManager
             FileManager.CheckExistDirectoryAndCreate(GlobalObject_002.DataPath);
             GlobalObject_002.SysFileName = GlobalObject_002.DataPath + "\\SystemData_Main.xml";
             GlobalObject_002.Instance.Read_002(GlobalObject_002.SysFileName);
+            if (GlobalObject_002.Instance.SerializeVar == null)
+            {
+                // 読めない設定ファイル（バックアップも無い）は、ファイルが無い時と同じく既定値で始める
+                GlobalObject_002.Instance.SerializeVar = new GlobalObject_002.SerializeVarClass();
+                GlobalObject_002.Instance.Write_002(GlobalObject_002.SysFileName);
+            }
 
             // 現在のスロットを読み込み、起動時の設定（スロット 0）として保存する
             ReadSystemData_UserFunc();

@@ -152,9 +152,8 @@ namespace AppManager
 
         private void btnSetSetTime_Click(object sender, EventArgs e)
         {
-            // Assigning the full date and time as text leaves the parsing to the picker, which
-            // then raises ValueChanged and checks ckTime.
-            dateTimePickerTime.Text = DateTime.Now.ToString();
+            // The picker takes the current time as a value, then raises ValueChanged and checks ckTime.
+            dateTimePickerTime.Value = DateTime.Now;
         }
 
         private void ckTerm_CheckedChanged(object sender, EventArgs e)

@@ -108,5 +108,44 @@ namespace AppManager.Tests
                 g.SerializeVar = new GlobalObject_002.SerializeVarClass();
             }
         }
+
+        [Fact]
+        public void Start_OnEmptyMainFileWithoutBackup_GivesDefaults()
+        {
+            string data = AppTool.GetRootFolder() + "\\Data";
+            FileManager.CheckExistDirectoryAndCreate(data);
+            File.Delete(data + "\\0_SystemData_Main.xml");
+            File.WriteAllText(data + "\\SystemData_Main.xml", "");
+            GlobalObject_002.Instance.SerializeVar.Select_Setting_Num = "3";
+            using (var main = new FormMain())
+            {
+                try
+                {
+                    typeof(Form).GetMethod("OnLoad", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, new object[] { EventArgs.Empty });
+                    Assert.Equal(new GlobalObject_002.SerializeVarClass().Select_Setting_Num, GlobalObject_002.Instance.SerializeVar.Select_Setting_Num);
+                }
+                finally
+                {
+                    File.Delete(data + "\\SystemData_Main.xml");
+                    GlobalObject_002.Instance.SerializeVar = new GlobalObject_002.SerializeVarClass();
+                }
+            }
+        }
+
+        [Fact]
+        public void AlarmDialog_SetCurrentTime_TicksTimeAndSavesTodaysTime()
+        {
+            var info = new ProcessInfo { FileName = "/nonexistent/a.exe", OffTime = DateTime.Now.AddHours(-5), EnableOffTimerTerm = true };
+            using (var dlg = new FormOnTimerSetting(info))
+            {
+                dlg.Show();
+                Application.DoEvents();
+                typeof(FormOnTimerSetting).GetMethod("btnSetSetTime_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlg, new object[] { null, EventArgs.Empty });
+                typeof(FormOnTimerSetting).GetMethod("btnOK_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlg, new object[] { null, EventArgs.Empty });
+            }
+            Assert.True(info.EnableOffTimerTime);
+            Assert.False(info.EnableOffTimerTerm);
+            Assert.InRange((DateTime.Now - info.OffTime).TotalSeconds, 0, 120);
+        }
     }
 }

@@ -138,6 +138,7 @@ namespace AppManager
             StopSystemPowerHideRetryOnly_UserFunc();
             try { _displayPowerOffPause = false; } catch { }
             try { FormSleepBlocker.OnSystemPowerModeChanged_Flag = false; } catch { }
+            try { ScreensaverEngine.ResetIdleAllToNow(false); } catch { }
         }
 
         private static void ForceHideFormNative_UserFunc(Form f)
@@ -254,8 +255,8 @@ namespace AppManager
 
             SafeUiInvoke_UserFunc(uiInvoker, () =>
             {
-                // Idle times are set to now so that, when the pause ends, no screensaver appears
-                // at once because of time that passed during the transition.
+                // Idle times are set to now here and again when the pause ends, so that no
+                // screensaver appears at once because of time that passed during the transition.
                 try { FormBlackScreen.ScreensaverEngine.ResetIdleAllToNow(false); } catch { }
                 try { TryHideBlackFormsForSystemPower_UserFunc(uiInvoker); } catch { }
                 // This call hides once and stops any retry sequence. Retries are only started by

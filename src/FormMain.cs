@@ -530,8 +530,9 @@ namespace AppManager
         {
             if (e.Mode == PowerModes.Suspend)
             {
-                FormBlackScreen.BeginSystemPowerTransitionHideOnly_UserFunc(this);
+                // パネル側を先に移行中にする（黒画面を隠した時にメインのパネルが戻らないように）
                 monitorPanelManager?.BeginPowerTransition_UserFunc();
+                FormBlackScreen.BeginSystemPowerTransitionHideOnly_UserFunc(this);
             }
             else if (e.Mode == PowerModes.Resume)
             {

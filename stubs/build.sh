@@ -5,6 +5,6 @@ cd "$(dirname "$0")"
 for dir in "$@"; do
   for src in win32/*.c; do
     [ -e "$src" ] || continue
-    gcc -shared -fPIC -O2 -o "../$dir/lib$(basename "$src" .c).so" "$src" -lX11
+    gcc -shared -fPIC -O2 -o "../$dir/lib$(basename "$src" .c).so" "$src" -lX11 -lXinerama -lpthread
   done
 done

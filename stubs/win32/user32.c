@@ -3,16 +3,22 @@
  * succeed; queries with nothing behind them fail as Windows does; the foreground window is the
  * X input focus; the taskbar (Shell_TrayWnd) is a fixed handle whose visibility is kept here.
  * The desktop (Progman > SHELLDLL_DefView > SysListView32) lists the icons of the text file named
- * by APPMANAGER_DESKTOP_ICONS, one "x y name" a line, and writes it back when an icon is moved. */
+ * by APPMANAGER_DESKTOP_ICONS, one "x y name" a line, and writes it back when an icon is moved.
+ * The monitors are the X screens (Xinerama); the low-level mouse and keyboard hooks are called
+ * from a thread that polls the X pointer and keyboard. */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <stdint.h>
 #include <unistd.h>
 #include <iconv.h>
+#include <ctype.h>
 #include <X11/Xlib.h>
 #include <X11/Xatom.h>
 #include <X11/Xutil.h>
+#include <X11/XKBlib.h>
+#include <X11/extensions/Xinerama.h>
+#include <pthread.h>
 
 #define TRAY_HWND 0x10010
 #define PROGMAN_HWND 0x10020
@@ -22,7 +28,8 @@ typedef struct { int x, y; } POINT;
 typedef struct { int left, top, right, bottom; } RECT;
 
 static int tray_visible = 1;
-static Display *dpy;
+/* One X connection a thread: the hook thread queries X beside the UI thread. */
+static __thread Display *dpy;
 
 static Display *display(void)
 {
@@ -43,8 +50,70 @@ int SetWindowPos(void *h, void *after, int x, int y, int cx, int cy, unsigned fl
 int RedrawWindow(void *h, void *rc, void *rgn, unsigned flags) { return 1; }
 int RegisterHotKey(void *h, int id, unsigned mods, unsigned vk) { return 1; }
 int UnregisterHotKey(void *h, int id) { return 1; }
-void *SetWindowsHookExA(int id, void *proc, void *mod, unsigned tid) { return (void *)0x20020; }
-int UnhookWindowsHookEx(void *hook) { return 1; }
+typedef intptr_t (*HOOKPROC)(int code, intptr_t w, intptr_t l);
+static HOOKPROC volatile hooks[2]; /* WH_KEYBOARD_LL (13), WH_MOUSE_LL (14) */
+static pthread_mutex_t hook_lock = PTHREAD_MUTEX_INITIALIZER;
+static int polling;
+
+/* The host's part of the low-level hooks: pointer motion gives WM_MOUSEMOVE with an
+ * MSLLHOOKSTRUCT, a newly pressed key WM_KEYDOWN with a KBDLLHOOKSTRUCT. The thread ends when
+ * no hook is left. */
+static void *poll_input(void *arg)
+{
+    Window r, c; int x, y, lx, ly, wx, wy; unsigned m; char keys[32], last[32];
+    Display *d = XOpenDisplay(NULL);
+    if (!d) { polling = 0; return NULL; }
+    XQueryPointer(d, DefaultRootWindow(d), &r, &c, &lx, &ly, &wx, &wy, &m);
+    XQueryKeymap(d, last);
+    for (;;) {
+        usleep(50000);
+        pthread_mutex_lock(&hook_lock);
+        HOOKPROC mouse = hooks[1], kbd = hooks[0];
+        int any = polling = mouse || kbd;
+        pthread_mutex_unlock(&hook_lock);
+        if (!any) break;
+        XQueryPointer(d, DefaultRootWindow(d), &r, &c, &x, &y, &wx, &wy, &m);
+        if ((x != lx || y != ly) && mouse) {
+            struct { POINT pt; unsigned data, flags, time; uintptr_t extra; } ms = { { x, y } };
+            mouse(0, 0x200, (intptr_t)&ms);
+        }
+        lx = x; ly = y;
+        XQueryKeymap(d, keys);
+        for (int i = 8; i < 256; i++)
+            if ((keys[i / 8] & ~last[i / 8] & (1 << i % 8)) && kbd) {
+                KeySym ks = XkbKeycodeToKeysym(d, i, 0, 0);
+                struct { unsigned vk, scan, flags, time; uintptr_t extra; } kb = { ks < 0x80 ? toupper((int)ks) : 0, i - 8 };
+                kbd(0, 0x100, (intptr_t)&kb);
+            }
+        memcpy(last, keys, sizeof keys);
+    }
+    XCloseDisplay(d);
+    return NULL;
+}
+
+void *SetWindowsHookExA(int id, void *proc, void *mod, unsigned tid)
+{
+    pthread_t thread;
+    if (id != 13 && id != 14) return 0;
+    pthread_mutex_lock(&hook_lock);
+    hooks[id - 13] = (HOOKPROC)proc;
+    if (!polling && pthread_create(&thread, NULL, poll_input, NULL) == 0) {
+        pthread_detach(thread);
+        polling = 1;
+    }
+    pthread_mutex_unlock(&hook_lock);
+    return (void *)(intptr_t)(0x20000 + id);
+}
+
+int UnhookWindowsHookEx(void *hook)
+{
+    intptr_t id = (intptr_t)hook - 0x20000;
+    if (id != 13 && id != 14) return 0;
+    pthread_mutex_lock(&hook_lock);
+    hooks[id - 13] = NULL;
+    pthread_mutex_unlock(&hook_lock);
+    return 1;
+}
 intptr_t CallNextHookEx(void *hook, int code, intptr_t w, intptr_t l) { return 0; }
 
 intptr_t FindWindowA(const char *cls, const char *name)
@@ -120,9 +189,36 @@ intptr_t SendMessageA(intptr_t h, unsigned msg, intptr_t w, intptr_t l)
 }
 
 int EnumDisplayDevicesW(const void *dev, unsigned n, void *dd, unsigned flags) { return 0; }
-/* One monitor here: every point is on it (the DEFAULTTO flags give it too). */
-void *MonitorFromPoint(POINT pt, unsigned flags) { return (void *)1; }
-int GetMonitorInfoA(void *mon, void *info) { return 0; }
+/* Monitor handle = X screen index + 1, named "Display <index>" as Mono names its screens. Xvfb
+ * puts both screens at 0,0, so a point belongs to the last screen holding it; a point off every
+ * screen gives the first (NULL with MONITOR_DEFAULTTONULL). */
+void *MonitorFromPoint(POINT pt, unsigned flags)
+{
+    int n = 0, found = 0;
+    XineramaScreenInfo *s = display() ? XineramaQueryScreens(dpy, &n) : NULL;
+    for (int i = 0; i < n; i++)
+        if (pt.x >= s[i].x_org && pt.x < s[i].x_org + s[i].width && pt.y >= s[i].y_org && pt.y < s[i].y_org + s[i].height)
+            found = i + 1;
+    if (s) XFree(s);
+    return (void *)(intptr_t)(found ? found : flags ? 1 : 0);
+}
+
+typedef struct { unsigned cbSize; RECT rcMonitor, rcWork; unsigned dwFlags; char szDevice[32]; } MONITORINFOEXA;
+
+int GetMonitorInfoA(void *mon, MONITORINFOEXA *mi)
+{
+    int n = 0, i = (int)(intptr_t)mon - 1;
+    XineramaScreenInfo *s = display() ? XineramaQueryScreens(dpy, &n) : NULL;
+    int ok = i >= 0 && i < n;
+    if (ok) {
+        RECT rc = { s[i].x_org, s[i].y_org, s[i].x_org + s[i].width, s[i].y_org + s[i].height };
+        mi->rcMonitor = mi->rcWork = rc;
+        mi->dwFlags = i == 0; /* MONITORINFOF_PRIMARY */
+        if (mi->cbSize >= sizeof *mi) snprintf(mi->szDevice, sizeof mi->szDevice, "Display %d", i);
+    }
+    if (s) XFree(s);
+    return ok;
+}
 int GetWindowRect(void *h, RECT *rc) { return 0; }
 int EnumWindows(void *proc, intptr_t l) { return 1; }
 unsigned GetWindowThreadProcessId(intptr_t h, unsigned *pid)

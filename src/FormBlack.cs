@@ -49,8 +49,9 @@ namespace AppManager
                 if (Instance == this) Instance = null;
                 MonitorPanelManager.Instance?.SyncPrimaryPanelWithBlack_UserFunc();
             };
-            // 明るさの自動調整：液晶保護の開始時と終了時の明るさにする
-            Load += (s, e) => FormMain.ApplyBrightnessSetting_UserFunc(GlobalObject_002.Instance.SerializeVar.BrightnessSet_Before);
+            // 明るさの自動調整：液晶保護の開始時と終了時の明るさにする（タスクバー表示中で「１５％」の設定なら開始時は 15）
+            Load += (s, e) => FormMain.ApplyBrightnessSetting_UserFunc(GlobalObject_002.Instance.SerializeVar.BrightnessUP_When_TaskBarShow && !GlobalObject_002.Instance.SerializeVar.TaskBarAutoHide
+                ? 15 : GlobalObject_002.Instance.SerializeVar.BrightnessSet_Before);
             FormClosed += (s, e) => FormMain.ApplyBrightnessSetting_UserFunc(GlobalObject_002.Instance.SerializeVar.BrightnessSet_After);
         }
 

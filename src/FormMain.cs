@@ -109,6 +109,9 @@ namespace AppManager
         {
             if (cbTaskBarAutoHide.Checked) showTaskBar.TaskBar_AutoHide_ON_Setting();
             else showTaskBar.TaskBar_AutoHide_OFF_Setting();
+            // 今のタスクバーの状態として記録する（液晶保護の明るさ「１５％」が読む）
+            GlobalObject_002.Instance.SerializeVar.TaskBarAutoHide = cbTaskBarAutoHide.Checked;
+            GlobalObject_002.Instance.Write_002(GlobalObject_002.SysFileName);
         }
 
         private static DesktopLayoutStore IconLayoutStore =>

@@ -54,8 +54,9 @@ namespace AppManager
             _labelMover = new BurnInStatusLabelMover(this, lblStatus);
             Shown += (s, e) => _labelMover.Start();
 
-            // ドラッグで動かし終えたら位置を保存してもらう
+            // ドラッグで動かしたら位置を保存してもらう（ドラッグ中の Move と、動かし終えた ResizeEnd）
             ResizeEnd += (s, e) => PositionCommitRequested?.Invoke(this);
+            Move += (s, e) => { if (MouseButtons == MouseButtons.Left) PositionCommitRequested?.Invoke(this); };
 
             FormClosing += (s, e) =>
             {

@@ -2337,6 +2337,7 @@ namespace AppManager
             if (this.Visible == true)
             {
                 axWindowsMediaPlayer.settings.volume = GlobalObject_002.Instance.SerializeVar.FormMusicPlayer_CurrentVolumeValue;
+                timer1.Start();
 
             }
         }

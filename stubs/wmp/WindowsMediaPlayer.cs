@@ -65,7 +65,9 @@ namespace WMPLib
     public class IWMPSettings
     {
         public int volume { get; set; } = 50;
-        public double rate { get; set; } = 1.0;
+        private double speed = 1.0;
+        internal Action RateChanging;
+        public double rate { get => speed; set { RateChanging?.Invoke(); speed = value; } }
     }
 
     public class IWMPControls
@@ -125,7 +127,12 @@ namespace AxWMPLib
         private WMPLib.IWMPPlaylist playlist;
         internal WMPLib.IWMPMedia current;
 
-        public AxWindowsMediaPlayer() { Ctlcontrols = new WMPLib.IWMPControls(this); }
+        public AxWindowsMediaPlayer()
+        {
+            Ctlcontrols = new WMPLib.IWMPControls(this);
+            // A new speed counts from the position reached so far.
+            settings.RateChanging = () => Ctlcontrols.currentPosition = Ctlcontrols.currentPosition;
+        }
 
         public event _WMPOCXEvents_PlayStateChangeEventHandler PlayStateChange;
         public event _WMPOCXEvents_PlaylistChangeEventHandler PlaylistChange;

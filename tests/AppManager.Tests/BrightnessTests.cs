@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -139,6 +140,35 @@ namespace AppManager.Tests
             }
             BlackScreenTests.CloseAll();
             GlobalObject_002.Instance.SerializeVar = new GlobalObject_002.SerializeVarClass();
+        }
+
+        [Fact]
+        public void ProtectionStart_With15Option_Gives15WhileTaskBarShown_BeforeWhileAutoHidden()
+        {
+            ResetSettings();
+            using (var main = new FormMain())
+            {
+                main.Show();
+                Application.DoEvents();
+                var v = GlobalObject_002.Instance.SerializeVar;
+                v.BrightnessSetFLG = true;
+                v.BrightnessSet_Before = 12;
+                v.BrightnessUP_When_TaskBarShow = true;
+                var autoHide = main.Controls[0].Controls.OfType<CheckBox>().First(c => c.Text == "タスクバーを自動的に隠す");
+                foreach (var (hidden, expected) in new[] { (false, 15), (true, 12) })
+                {
+                    autoHide.Checked = !hidden;
+                    autoHide.Checked = hidden;
+                    main.StartAllBlackForms_UserFunc();
+                    BlackScreenTests.Pump(100);
+                    Assert.Equal(expected, Monitor());
+                    main.DismissAllBlackFormsByUser_UserFunc();
+                    BlackScreenTests.Pump(100);
+                }
+                main.Close();
+            }
+            BlackScreenTests.CloseAll();
+            ResetSettings();
         }
 
         [Fact]

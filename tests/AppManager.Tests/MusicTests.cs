@@ -78,6 +78,17 @@ namespace AppManager.Tests
         }
 
         [Fact]
+        public void CloseThenReopen_PositionTimerRunsAgain()
+        {
+            using (var player = PlayerWithThreeFiles())
+            {
+                Click(player, "btnClose");
+                player.Show();
+                Assert.True(player.timer1.Enabled);
+            }
+        }
+
+        [Fact]
         public void Play_MakesTheSelectedFileCurrent()
         {
             using (var player = PlayerWithThreeFiles())

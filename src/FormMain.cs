@@ -31,6 +31,20 @@ namespace AppManager
         private readonly List<ProcessInfo> offTimerList = new List<ProcessInfo>();
         private readonly Timer timerOffTimer = new Timer { Interval = 1000 };
 
+        private readonly ShowTaskBar showTaskBar = new ShowTaskBar();
+        private readonly CheckBox cbTaskBarAutoHide = new CheckBox();
+        private DesktopIconZoomHelper_UserFunc.DesktopIconZoomState iconZoom;
+
+        // Ctrl + L が前に来た時刻（Ctrl + LL で明るさクイック調整）
+        private DateTime lastCtrlLTime = DateTime.MinValue;
+
+        /// <summary>
+        /// 音声ガイド（ランチャー画面）：FormEnabledSpeak がグループ１に合わせてチェックする
+        /// </summary>
+        public CheckBox chkEnabledSpeak = new CheckBox { Text = "音声ガイド", AutoSize = true, AutoCheck = false };
+
+        private MonitorPanelManager monitorPanelManager;
+
         public FormMain()
         {
             Instance = this;
@@ -56,15 +70,8 @@ namespace AppManager
             ClientSize = new Size(ClientSize.Width, ClientSize.Height + listProcess.Height);
             timerOffTimer.Tick += timerOffTimer_Tick;
 
-            Load += FormMain_Load;
-            FormClosed += FormMain_FormClosed;
-            SystemEvents.SessionEnding += SystemEvents_SessionEnding;
-
             AddButton("液晶保護 開始", (s, e) => StartAllBlackForms_UserFunc());
             AddButton("液晶保護 解除", (s, e) => DismissAllBlackFormsByUser_UserFunc());
-            Shown += FormMain_Shown_BlackScreen;
-            FormClosing += FormMain_FormClosing_BlackScreen;
-            SystemEvents.PowerModeChanged += SystemEvents_PowerModeChanged;
 
             AddButton("マップ全表示", (s, e) => DisplayMapManager.ShowAll(this));
             AddButton("マップ閉じる", (s, e) => DisplayMapManager.CloseAll());
@@ -78,18 +85,8 @@ namespace AppManager
             cbTaskBarAutoHide.Text = "タスクバーを自動的に隠す";
             cbTaskBarAutoHide.AutoSize = true;
             panelButtons.Controls.Add(cbTaskBarAutoHide);
-            Load += (s, e) =>
-            {
-                // 起動時のタスクバーの状態を記録し、終了時に戻す
-                showTaskBar.GetTaskBarInfo();
-                cbTaskBarAutoHide.Checked = GlobalObject_002.Instance.SerializeVar.TaskBarAutoHide;
-                cbTaskBarAutoHide.CheckedChanged += cbTaskBarAutoHide_CheckedChanged;
-            };
-            FormClosed += (s, e) => showTaskBar.AppEnd_SetTaskBarSetting();
             AddButton("明るさ設定", (s, e) => CustomOption_Brightness.Instance.ShowDialog(this));
             AddButton("明るさクイック調整", (s, e) => ShowQuickBrightness_UserFunc());
-            Load += FormMain_Load_Brightness;
-            FormClosed += (s, e) => ApplyBrightnessSetting_UserFunc(GlobalObject_002.Instance.SerializeVar.BrightnessSet_END);
 
             // 音声機能・音声ガイド・音楽
             AddButton("音声機能設定", (s, e) => FormSpeakSetting.Instance.Show());
@@ -98,12 +95,14 @@ namespace AppManager
             panelButtons.Controls.Add(chkEnabledSpeak);
             chkEnabledSpeak.Click += (s, e) => ShowFormEnabledSpeak();
             panelButtons.MouseDown += (s, e) => { if (e.Button == MouseButtons.Right) ShowFormEnabledSpeak(); };
-            Load += (s, e) => chkEnabledSpeak.Checked = GlobalObject_002.Instance.SerializeVar.chkLong_FormMainEnabledSpeak || GlobalObject_002.Instance.SerializeVar.chkShort_FormMainEnabledSpeak;
-        }
 
-        private readonly ShowTaskBar showTaskBar = new ShowTaskBar();
-        private readonly CheckBox cbTaskBarAutoHide = new CheckBox();
-        private DesktopIconZoomHelper_UserFunc.DesktopIconZoomState iconZoom;
+            Load += FormMain_Load;
+            Shown += FormMain_Shown_BlackScreen;
+            FormClosing += FormMain_FormClosing;
+            FormClosed += FormMain_FormClosed;
+            SystemEvents.SessionEnding += SystemEvents_SessionEnding;
+            SystemEvents.PowerModeChanged += SystemEvents_PowerModeChanged;
+        }
 
         private void cbTaskBarAutoHide_CheckedChanged(object sender, EventArgs e)
         {
@@ -175,13 +174,6 @@ namespace AppManager
         }
 
         // ---- 明るさ（Ctrl + LL で明るさクイック調整）----
-        private DateTime lastCtrlLTime = DateTime.MinValue;
-
-        private void FormMain_Load_Brightness(object sender, EventArgs e)
-        {
-            ApplyCtrlLHotKey(GlobalObject_002.Instance.SerializeVar.chkLoad_CustomTemp_Brightness_Ctrl_LL);
-            ApplyBrightnessSetting_UserFunc(GlobalObject_002.Instance.SerializeVar.BrightnessSet_END);
-        }
 
         /// <summary>
         /// 明るさの自動調整が ON の時だけ、指定の明るさにする
@@ -234,11 +226,6 @@ namespace AppManager
             base.WndProc(ref m);
         }
 
-        /// <summary>
-        /// 音声ガイド（ランチャー画面）：FormEnabledSpeak がグループ１に合わせてチェックする
-        /// </summary>
-        public CheckBox chkEnabledSpeak = new CheckBox { Text = "音声ガイド", AutoSize = true, AutoCheck = false };
-
         // 右クリック：音声ガイド設定（ランチャー画面）をカーソル位置に表示
         private void ShowFormEnabledSpeak()
         {
@@ -282,6 +269,18 @@ namespace AppManager
             // 現在のスロットを読み込み、起動時の設定（スロット 0）として保存する
             ReadSystemData_UserFunc();
             GlobalObject.Instance.SystemData.Write(GlobalObject.DataPath + "\\SystemData_0.xml");
+
+            // 起動時のタスクバーの状態を記録し、終了時に戻す
+            showTaskBar.GetTaskBarInfo();
+            cbTaskBarAutoHide.Checked = GlobalObject_002.Instance.SerializeVar.TaskBarAutoHide;
+            cbTaskBarAutoHide.CheckedChanged += cbTaskBarAutoHide_CheckedChanged;
+
+            // 明るさ
+            ApplyCtrlLHotKey(GlobalObject_002.Instance.SerializeVar.chkLoad_CustomTemp_Brightness_Ctrl_LL);
+            ApplyBrightnessSetting_UserFunc(GlobalObject_002.Instance.SerializeVar.BrightnessSet_END);
+
+            // 音声ガイド
+            chkEnabledSpeak.Checked = GlobalObject_002.Instance.SerializeVar.chkLong_FormMainEnabledSpeak || GlobalObject_002.Instance.SerializeVar.chkShort_FormMainEnabledSpeak;
         }
 
         /// <summary>
@@ -488,8 +487,6 @@ namespace AppManager
 
         #region 液晶保護（黒画面）と操作パネル
 
-        private MonitorPanelManager monitorPanelManager;
-
         private void FormMain_Shown_BlackScreen(object sender, EventArgs e)
         {
             // 保存設定の時計サイズを反映（ここで初めて FormBlackScreen に触れ、スクリーンセーバーが動き出す）
@@ -545,7 +542,7 @@ namespace AppManager
             }
         }
 
-        private void FormMain_FormClosing_BlackScreen(object sender, FormClosingEventArgs e)
+        private void FormMain_FormClosing(object sender, FormClosingEventArgs e)
         {
             SystemEvents.PowerModeChanged -= SystemEvents_PowerModeChanged;
             FormBlackScreen.StopAllBlackScreensAndTimers_UserFunc(this);
@@ -558,6 +555,8 @@ namespace AppManager
         private void FormMain_FormClosed(object sender, FormClosedEventArgs e)
         {
             SystemEvents.SessionEnding -= SystemEvents_SessionEnding;
+            showTaskBar.AppEnd_SetTaskBarSetting();
+            ApplyBrightnessSetting_UserFunc(GlobalObject_002.Instance.SerializeVar.BrightnessSet_END);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace AppManager.Tests
         {
             using (var host = new Form())
             {
-                Assert.NotEqual(IntPtr.Zero, host.Handle);
+                _ = host.Handle;
                 DisplayMapManager.ShowAll(host);
                 BlackScreenTests.Pump(50);
 

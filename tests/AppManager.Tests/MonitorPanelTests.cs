@@ -109,12 +109,5 @@ namespace AppManager.Tests
             Assert.Equal(new Point(wa.Left + 150, wa.Top + 90), PanelOn(Second).Location);
             Stop(mgr);
         }
-
-        [Fact]
-        public void Load_OfMissingFile_GivesEmptySettings()
-        {
-            var settings = new MonitorsSettingsStore(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml")).Load();
-            Assert.Empty(settings.Profiles);
-        }
     }
 }

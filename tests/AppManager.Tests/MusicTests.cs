@@ -8,7 +8,6 @@ using Xunit;
 
 namespace AppManager.Tests
 {
-    [Collection("Forms")]
     public class MusicTests
     {
         private static readonly string MusicDir = Path.Combine(Path.GetTempPath(), "appmanager_music");

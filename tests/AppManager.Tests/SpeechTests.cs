@@ -8,7 +8,6 @@ using Xunit;
 
 namespace AppManager.Tests
 {
-    [Collection("Forms")]
     public class SpeechTests
     {
         internal static T Wait<T>(Task<T> task)

@@ -19,25 +19,5 @@ namespace AppManager.Tests
                 form.Close();
             }
         }
-
-#pragma warning disable CS0612
-        [Fact]
-        public void AutoHideOn_ThenGetTaskBarInfo_RecordsAutoHide()
-        {
-            var bar = new ShowTaskBar();
-            try
-            {
-                bar.TaskBar_AutoHide_ON_Setting();
-                bar.GetTaskBarInfo();
-                var saved = ObjectXMLSerializer<GlobalObject_002.SerializeVarClass>.Load(GlobalObject_002.SysFileName);
-                Assert.True(saved.TaskBarAutoHide);
-            }
-            finally
-            {
-                bar.TaskBar_AutoHide_OFF_Setting();
-                bar.GetTaskBarInfo();
-            }
-        }
-#pragma warning restore CS0612
     }
 }

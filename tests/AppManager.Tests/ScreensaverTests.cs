@@ -48,7 +48,8 @@ namespace AppManager.Tests
         {
             using (var main = new FormMain())
             {
-                main.CreateControl();
+                // エンジンは表示中のフォームがあって初めて動く
+                main.Show();
                 try
                 {
                     StartEngine(1);
@@ -63,6 +64,8 @@ namespace AppManager.Tests
                 finally
                 {
                     StopEngine();
+                    main.Close();
+                    MonitorPanelManager.Instance = null;
                 }
             }
         }

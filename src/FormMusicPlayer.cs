@@ -78,23 +78,17 @@ namespace AppManager
             return playlistBox.Items.Cast<object>().Select(item => item.ToString()).ToArray();
         }
 
-        private void btnUndo_Click(object sender, EventArgs e)
-        {
-            if (undoStack.Count > 0)
-            {
-                redoStack.Push(GetCurrentState());
-                UpdatePlaylist(undoStack.Pop());
-                UpdatePlaylist();
-                ItemsCnt();
-            }
-        }
+        private void btnUndo_Click(object sender, EventArgs e) => RestoreState(undoStack, redoStack);
 
-        private void btnRedo_Click(object sender, EventArgs e)
+        private void btnRedo_Click(object sender, EventArgs e) => RestoreState(redoStack, undoStack);
+
+        // from の一番上のリストに戻し、今のリストを to に積む
+        private void RestoreState(Stack<string[]> from, Stack<string[]> to)
         {
-            if (redoStack.Count > 0)
+            if (from.Count > 0)
             {
-                undoStack.Push(GetCurrentState());
-                UpdatePlaylist(redoStack.Pop());
+                to.Push(GetCurrentState());
+                UpdatePlaylist(from.Pop());
                 UpdatePlaylist();
                 ItemsCnt();
             }

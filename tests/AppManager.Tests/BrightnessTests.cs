@@ -7,7 +7,7 @@ namespace AppManager.Tests
 {
     public class BrightnessTests
     {
-        static string SettingsFile()
+        internal static string SettingsFile()
         {
             GlobalObject_002.DataPath = AppTool.GetRootFolder() + "\\Data";
             FileManager.CheckExistDirectoryAndCreate(GlobalObject_002.DataPath);

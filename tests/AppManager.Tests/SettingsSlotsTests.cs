@@ -65,9 +65,7 @@ namespace AppManager.Tests
         [Fact]
         public void Write002WithoutBackup_SurvivesNextRead()
         {
-            GlobalObject_002.DataPath = AppTool.GetRootFolder() + "\\Data";
-            FileManager.CheckExistDirectoryAndCreate(GlobalObject_002.DataPath);
-            string file = GlobalObject_002.DataPath + "\\SystemData_Main.xml";
+            string file = BrightnessTests.SettingsFile();
             var g = GlobalObject_002.Instance;
             try
             {
@@ -89,9 +87,7 @@ namespace AppManager.Tests
         [Fact]
         public void EmptyMainFile_IsRestoredFromBackup()
         {
-            GlobalObject_002.DataPath = AppTool.GetRootFolder() + "\\Data";
-            FileManager.CheckExistDirectoryAndCreate(GlobalObject_002.DataPath);
-            string file = GlobalObject_002.DataPath + "\\SystemData_Main.xml";
+            string file = BrightnessTests.SettingsFile();
             var g = GlobalObject_002.Instance;
             try
             {
@@ -112,10 +108,9 @@ namespace AppManager.Tests
         [Fact]
         public void Start_OnEmptyMainFileWithoutBackup_GivesDefaults()
         {
-            string data = AppTool.GetRootFolder() + "\\Data";
-            FileManager.CheckExistDirectoryAndCreate(data);
-            File.Delete(data + "\\0_SystemData_Main.xml");
-            File.WriteAllText(data + "\\SystemData_Main.xml", "");
+            string file = BrightnessTests.SettingsFile();
+            File.Delete(GlobalObject_002.DataPath + "\\0_SystemData_Main.xml");
+            File.WriteAllText(file, "");
             GlobalObject_002.Instance.SerializeVar.Select_Setting_Num = "3";
             using (var main = new FormMain())
             {
@@ -126,7 +121,7 @@ namespace AppManager.Tests
                 }
                 finally
                 {
-                    File.Delete(data + "\\SystemData_Main.xml");
+                    File.Delete(file);
                     GlobalObject_002.Instance.SerializeVar = new GlobalObject_002.SerializeVarClass();
                 }
             }

@@ -1100,6 +1100,7 @@ namespace AppManager
                 }
                 UpdatePlaylist();
             }
+            openFileDialog.Dispose();
             ItemsCnt();
         }
         /// <summary>
@@ -1913,7 +1914,8 @@ namespace AppManager
         }
         /// <summary>
         /// Rewrites the WPL file from its own src entries, removing exact duplicates. The entries
-        /// come from a HashSet, so their order is not preserved.
+        /// come from a HashSet, so their order is not preserved. The entries are read decoded and
+        /// escaped once on writing, and the closing tags are always written.
         /// </summary>
         private string AppendSet_CreateWPLFile()
         {
@@ -1927,9 +1929,8 @@ namespace AppManager
 
             UTF8Encoding encoding = new UTF8Encoding(false);
 
-            // 既存のプレイリストファイルを開き、src と終了タグの有無を確認
+            // 既存のプレイリストファイルを開き、src を取り出す
             HashSet<string> existingEntries = new HashSet<string>();
-            bool EndTags_Flag = false;
             if (File.Exists(filePath))
             {
                 using (var reader = new StreamReader(filePath, encoding))
@@ -1944,17 +1945,8 @@ namespace AppManager
                             var endIndex = line.IndexOf("\"", startIndex);
                             var src = line.Substring(startIndex, endIndex - startIndex);
 
-                            existingEntries.Add(src);
-                        }
-
-
-                        if (line.Contains("</seq>") ||
-                            line.Contains("</body>") || line.Contains("</smil>"))
-
-                        {
-                            EndTags_Flag = true;
-
-                            continue;
+                            // ファイル中はエスケープ済みなので、戻してから持つ
+                            existingEntries.Add(HtmlDecode(src));
                         }
 
                     }
@@ -1982,13 +1974,9 @@ namespace AppManager
                 }
 
                 // 終了タグを書き込む
-                if (!EndTags_Flag)
-                {
-                    writer.WriteLine("        </seq>");
-                    writer.WriteLine("    </body>");
-                    writer.WriteLine("</smil>");
-
-                }
+                writer.WriteLine("        </seq>");
+                writer.WriteLine("    </body>");
+                writer.WriteLine("</smil>");
 
             }
             return filePath;

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Xunit;
 
 namespace AppManager.Tests
@@ -65,14 +66,20 @@ namespace AppManager.Tests
         }
 
         [Fact]
-        public void SaveSettings_WritesWplAndM3u8()
+        public void SaveSettings_WritesWplAndM3u8_ThatTheWplRewriteKeeps()
         {
             using (var player = PlayerWithThreeFiles())
             {
+                string amp = MusicDir + "/4_R&B.wav", wplPath = DataDir + "/Music_OFF-Timer_Data/Music_PlayLists_UTF8.wpl";
+                Get<ListBox>(player, "playlistBox").Items.Add(amp);
                 Click(player, "btnOverWrite");
-                string wpl = File.ReadAllText(DataDir + "/Music_OFF-Timer_Data/Music_PlayLists_UTF8.wpl");
+                string wpl = File.ReadAllText(wplPath);
                 string m3u8 = File.ReadAllText(DataDir + "/Music_OFF-Timer_Data/Music_PlayLists_UTF8.m3u8");
                 Assert.All(Files, f => { Assert.Contains(f, wpl); Assert.Contains(f, m3u8); });
+                // Rewritten from its own entries, the .wpl stays well-formed and keeps the paths.
+                typeof(FormMusicPlayer).GetMethod("AppendSet_CreateWPLFile", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(player, null);
+                var srcs = XDocument.Load(wplPath).Descendants("media").Select(m => (string)m.Attribute("src"));
+                Assert.Equal(Files.Append(amp).OrderBy(f => f), srcs.OrderBy(f => f));
             }
         }
 

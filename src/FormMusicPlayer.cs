@@ -427,7 +427,7 @@ namespace AppManager
                             foundPlaylists.Add(path);
                             if (SaveFileName_Dlg.Instance != null && !SaveFileName_Dlg.Instance.IsDisposed)
                             {
-                                SaveFileName_Dlg.Instance.SavePlaylistsName(path);
+                                SaveFileName_Dlg.Instance.SavePlaylistsName(Path.GetFileNameWithoutExtension(path));
                             }
                         }
                         else if (IsAudioFile(path))
@@ -2654,7 +2654,7 @@ namespace AppManager
 
                     if (SaveFileName_Dlg.Instance != null && !SaveFileName_Dlg.Instance.IsDisposed)
                     {
-                        SaveFileName_Dlg.Instance.SavePlaylistsName(file);
+                        SaveFileName_Dlg.Instance.SavePlaylistsName(Path.GetFileNameWithoutExtension(file));
                     }
 
                 }
@@ -3030,7 +3030,7 @@ namespace AppManager
                         playlistFiles.Add(item);
                         if (SaveFileName_Dlg.Instance != null && !SaveFileName_Dlg.Instance.IsDisposed)
                         {
-                            SaveFileName_Dlg.Instance.SavePlaylistsName(item);
+                            SaveFileName_Dlg.Instance.SavePlaylistsName(Path.GetFileNameWithoutExtension(item));
                         }
 
                     }

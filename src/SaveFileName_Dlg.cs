@@ -81,8 +81,8 @@ namespace AppManager
         {
             if (File.Exists(PlaylistsNameFilePath))
             {
-                // ファイル名（拡張子なし）だけを取得して、それを ComboBoxに登録
-                List<string> playlistsList = File.ReadAllLines(PlaylistsNameFilePath).Select(p => Path.GetFileNameWithoutExtension(p)).Take(15).ToList();
+                // 保存してある名前（拡張子なし）を、そのまま ComboBoxに登録
+                List<string> playlistsList = File.ReadAllLines(PlaylistsNameFilePath).Take(15).ToList();
 
                 EditFileName.Items.Clear();
                 EditFileName.Items.AddRange(playlistsList.ToArray());
@@ -94,10 +94,10 @@ namespace AppManager
             }
         }
 
-        public void SavePlaylistsName(string playlistPath)
+        public void SavePlaylistsName(string playlistName)
         {
-            string playlistName = Path.GetFileNameWithoutExtension(playlistPath);
-
+            // The name is kept as given, dots and slashes included; callers with a playlist file
+            // pass its name without the extension.
             // Strips the player suffixes so that a name passed in with a suffix is stored under
             // its base name. Example: "Mix_For_iTunes" becomes "Mix".
             playlistName = playlistName.Replace("_For_Windows_Media_Player", "").Replace("_For_iTunes", "").Replace("_For_foobar2000", "");
@@ -106,7 +106,7 @@ namespace AppManager
 
             if (File.Exists(PlaylistsNameFilePath))
             {
-                currentPlaylists = File.ReadAllLines(PlaylistsNameFilePath).Select(p => Path.GetFileNameWithoutExtension(p)).ToList();
+                currentPlaylists = File.ReadAllLines(PlaylistsNameFilePath).ToList();
             }
 
             // Remove then Insert keeps each name once and moves it to the front, for a
@@ -281,6 +281,16 @@ namespace AppManager
                 label_003.DoFade("プレイリストに１曲もありません【保存キャンセル】", null);
                 label_003.Dispose();
 
+                return;
+            }
+
+            // 名前が空なら、拡張子だけのファイルも空の履歴も作らない
+            if (string.IsNullOrWhiteSpace(EditFileName.Text))
+            {
+                Console.Beep();
+                ConfirmStatusFrame label_004 = new ConfirmStatusFrame();
+                label_004.DoFade("ファイル名がありません【保存キャンセル】", null);
+                label_004.Dispose();
                 return;
             }
 

@@ -2910,7 +2910,9 @@ namespace AppManager
         {
             try
             {
-                foreach (Form f in System.Windows.Forms.Application.OpenForms)
+                // OpenForms is copied first because a panel rebuilt for a device is added to it
+                // during the loop.
+                foreach (Form f in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToArray())
                 {
                     if (f == null || f.IsDisposed) continue;
                     if (!f.Visible) continue;

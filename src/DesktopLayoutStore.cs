@@ -58,10 +58,11 @@ namespace AppManager
         }
 
         /// <summary>
-        /// Any read or parse failure returns an empty history. A later Save then writes only what
-        /// the caller adds to it.
+        /// Any read or parse failure returns an empty history, unless throwOnError is set: the
+        /// methods that save what they loaded pass it, so an unreadable history is never replaced
+        /// by an empty one.
         /// </summary>
-        public DesktopLayoutHistoryRoot Load()
+        public DesktopLayoutHistoryRoot Load(bool throwOnError = false)
         {
             try
             {
@@ -76,6 +77,7 @@ namespace AppManager
             }
             catch
             {
+                if (throwOnError) throw;
                 return new DesktopLayoutHistoryRoot();
             }
         }
@@ -116,7 +118,7 @@ namespace AppManager
 
         public DesktopLayoutEntry AddOrInsert(DesktopLayoutEntry entry, int maxPerMonitor = 15)
         {
-            var root = Load();
+            var root = Load(true);
 
             // Removing the same Id before adding means that saving an existing entry again
             // replaces it instead of adding a copy.
@@ -216,14 +218,14 @@ namespace AppManager
 
         public void Delete(string layoutId)
         {
-            var root = Load();
+            var root = Load(true);
             root.Items.RemoveAll(x => x.Id == layoutId);
             Save(root);
         }
 
         public void TouchUsed(string layoutId)
         {
-            var root = Load();
+            var root = Load(true);
             var item = root.Items.FirstOrDefault(x => x.Id == layoutId);
             if (item == null) return;
             item.LastUsedAt = DateTime.Now;

@@ -304,7 +304,9 @@ namespace AppManager
                              RDW_FRAME | RDW_INVALIDATE | RDW_ALLCHILDREN);
 
 
-                pData.lParam = ABM_SETSTATE;
+                // lParam takes a state value (ABS_*), not a message code: the hidden taskbar is set
+                // to auto-hide.
+                pData.lParam = ABS_AUTOHIDE;
 
                 SHAppBarMessage(ABMsg.ABM_SETSTATE, ref pData);
             }
@@ -362,7 +364,8 @@ namespace AppManager
                 var taskBarHWND = new IntPtr(appBarHWND);
 
                 ShowWindow(appBarHWND, TASKBAR_SHOW);
-                SendMessage(taskBarHWND, WM_SETREDRAW, IntPtr.Zero, IntPtr.Zero);
+                // wParam 1 turns redrawing back on after TempHide_TaskBar turned it off.
+                SendMessage(taskBarHWND, WM_SETREDRAW, new IntPtr(1), IntPtr.Zero);
                 RedrawWindow(taskBarHWND, IntPtr.Zero, IntPtr.Zero,
                              RDW_FRAME | RDW_INVALIDATE | RDW_ALLCHILDREN);
                 GlobalObject_002.Instance.SerializeVar.FormBlack_TopMost = false;
@@ -459,6 +462,7 @@ namespace AppManager
             {
                 bool astatus = false;
                 APPBARDATA pData = default;
+                pData.cbSize = Marshal.SizeOf<APPBARDATA>(pData);
                 // The returned state is a bit set. Any value with the ABS_AUTOHIDE bit (1 or 3)
                 // counts as auto-hide, and an unknown value leaves astatus false.
                 switch (SHAppBarMessage(ABMsg.ABM_GETSTATE, ref pData))

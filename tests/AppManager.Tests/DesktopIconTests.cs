@@ -76,6 +76,28 @@ namespace AppManager.Tests
         }
 
         [Fact]
+        public void UnreadableHistory_IsNotSavedOverByDelete()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "<壊れた");
+            Assert.ThrowsAny<Exception>(() => new DesktopLayoutStore(file).Delete("x"));
+            string kept = File.ReadAllText(file);
+            File.Delete(file);
+            Assert.Equal("<壊れた", kept);
+        }
+
+        [Fact]
+        public void HideTaskBar_SetsAutoHide()
+        {
+            var bar = new ShowTaskBar();
+            bar.Hide_TaskBar();
+            var state = new ShowTaskBar.APPBARDATA();
+            int hidden = ShowTaskBar.SHAppBarMessage(ShowTaskBar.ABMsg.ABM_GETSTATE, ref state);
+            bar.TaskBar_AutoHide_OFF_Setting();
+            Assert.Equal(1, hidden);
+        }
+
+        [Fact]
         public void TaskBar_AutoHideAtStart_OffByCheckBox_BackOnAtExit()
         {
             var bar = new ShowTaskBar();

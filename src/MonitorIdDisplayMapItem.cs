@@ -49,8 +49,8 @@ namespace AppManager
             {
                 string path = GetPath();
 
-                // An unreadable or corrupt file loads as an empty map, so the next save replaces
-                // it and earlier entries are lost.
+                // An unreadable or corrupt file throws here, so it is never saved over with an
+                // empty map.
                 MonitorIdDisplayMapRoot root = LoadCore(path);
 
                 // IDs match without regard to case, so IDs that differ only in case share one
@@ -90,9 +90,9 @@ namespace AppManager
                     return (MonitorIdDisplayMapRoot)serializer.Deserialize(fs);
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                return new MonitorIdDisplayMapRoot();
+                throw new InvalidDataException("対応表を読み込めません。", ex);
             }
         }
 

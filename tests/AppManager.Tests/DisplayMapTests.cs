@@ -49,5 +49,17 @@ namespace AppManager.Tests
             File.Delete(path);
             Assert.Equal("右のモニター", Assert.Single(root.Items, x => string.Equals(x.MonitorId, id, StringComparison.OrdinalIgnoreCase)).DisplayName);
         }
+
+        [Fact]
+        public void Upsert_OnUnreadableMap_LeavesTheFile()
+        {
+            var upsert = typeof(FormMain).Assembly.GetType("AppManager.MonitorIdDisplayMapStore").GetMethod("Upsert");
+            string path = AppTool.GetRootFolder() + "\\Data\\MonitorIdDisplayMap.xml";
+            File.WriteAllText(path, "<壊れた");
+            Assert.ThrowsAny<Exception>(() => upsert.Invoke(null, new object[] { "ID", "左のモニター" }));
+            string kept = File.ReadAllText(path);
+            File.Delete(path);
+            Assert.Equal("<壊れた", kept);
+        }
     }
 }

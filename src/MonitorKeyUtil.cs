@@ -318,6 +318,10 @@ namespace AppManager
                 {
                     return;
                 }
+
+                // A changed layout can put another monitor on the same device name, so the
+                // manufacturer names cached by device name are looked up again.
+                _manufacturerNameByDeviceName.Clear();
             }
 
             // The seeds are built outside the lock because they query WMI and the registry.
@@ -552,8 +556,9 @@ namespace AppManager
                 List<Tuple<string, string>> sameModelMatches = new List<Tuple<string, string>>();
 
                 using (var searcher = new System.Management.ManagementObjectSearcher("root\\wmi", "SELECT InstanceName, ManufacturerName, SerialNumberID, Active FROM WmiMonitorID"))
+                using (var results = searcher.Get())
                 {
-                    foreach (System.Management.ManagementObject mo in searcher.Get())
+                    foreach (System.Management.ManagementObject mo in results)
                     {
                         try
                         {
@@ -1150,16 +1155,20 @@ namespace AppManager
                     // substring match.
                     string wminame = ids.Replace("MONITOR\\", "DISPLAY\\");
                     using (var searcher = new System.Management.ManagementObjectSearcher("root\\wmi", $"SELECT * FROM WmiMonitorConnectionParams"))
+                    using (var results = searcher.Get())
                     {
-                        foreach (System.Management.ManagementObject mo in searcher.Get())
+                        foreach (System.Management.ManagementObject mo in results)
                         {
-                            // The first WMI entry containing the model token decides. Another
-                            // display of the same model can match here.
-                            if (mo["InstanceName"] is string nm && nm.IndexOf(wminame, StringComparison.OrdinalIgnoreCase) >= 0)
+                            using (mo)
                             {
-                                uint technology = Convert.ToUInt32(mo["VideoOutputTechnology"]);
-                                // 0x80000000 (Internal), 11 (LVDS), 13 (eDP)
-                                return (technology == 0x80000000 || technology == 11 || technology == 13);
+                                // The first WMI entry containing the model token decides. Another
+                                // display of the same model can match here.
+                                if (mo["InstanceName"] is string nm && nm.IndexOf(wminame, StringComparison.OrdinalIgnoreCase) >= 0)
+                                {
+                                    uint technology = Convert.ToUInt32(mo["VideoOutputTechnology"]);
+                                    // 0x80000000 (Internal), 6 (LVDS), 11 (embedded DisplayPort), 13 (embedded UDI)
+                                    return (technology == 0x80000000 || technology == 6 || technology == 11 || technology == 13);
+                                }
                             }
                         }
                     }

@@ -304,14 +304,15 @@ namespace AppManager
         {
             if (action == null) { return; }
 
+            // On the UI thread the action runs inline, outside the try below, so its exceptions
+            // reach the caller and it never runs a second time. Posted actions have their
+            // exceptions swallowed.
+            if (_ui != null && SynchronizationContext.Current == _ui) { action(); return; }
+
             try
             {
                 if (_ui != null)
                 {
-                    // On the UI thread the action runs inline and its exceptions reach the caller.
-                    // Posted actions have their exceptions swallowed.
-                    if (SynchronizationContext.Current == _ui) { action(); return; }
-
                     _ui.Post(_ => { try { action(); } catch { } }, null);
                     return;
                 }

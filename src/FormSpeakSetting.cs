@@ -93,6 +93,9 @@ namespace AppManager
         // 読み上げを要求したオーナーフォーム
         private Form _speakOwner = null;
 
+        // 最後に要求した読み上げ（それより前の、取り消された読み上げの完了と区別する）
+        private Prompt _lastPrompt = null;
+
         // コンストラクタ
         public FormSpeakSetting()
         {
@@ -335,14 +338,14 @@ namespace AppManager
                 isPlaybackCompleted = false;
 
                 // 延遲を減らすために、Speak呼び出し直後にSetSpeechGuideTextを呼び出す
-                synthesizer.SpeakAsync(message);
+                _lastPrompt = synthesizer.SpeakAsync(message);
                 // Setting the text right after SpeakAsync records it as current guidance; the
                 // SpeakCompleted handler later passes an empty string, which moves it into the
                 // previous slot.
                 SetSpeechGuideText(message);
 
                 // 等待播放完成
-                await WaitForPlaybackCompletionAsync();
+                await WaitForPlaybackCompletionAsync(_lastPrompt);
 
                 return true;
             }
@@ -353,18 +356,24 @@ namespace AppManager
         }
 
         /// <summary>
-        /// Returns a task that finishes on the next SpeakCompleted event of any speech, including
-        /// one cut off by SpeakAsyncCancelAll.
+        /// Returns a task that finishes on the SpeakCompleted event of the given speech, including
+        /// when it is cut off by SpeakAsyncCancelAll; completions of earlier speech are skipped.
         /// </summary>
-        private Task WaitForPlaybackCompletionAsync()
+        private Task WaitForPlaybackCompletionAsync(Prompt prompt)
         {
             var tcs = new TaskCompletionSource<bool>();
 
             EventHandler<SpeakCompletedEventArgs> handler = null;
-            // Removes itself on first call, so each wait finishes only once and handlers do not
-            // pile up.
+            // Removes itself when its speech completes, so each wait finishes only once and
+            // handlers do not pile up.
             handler = (sender, args) =>
             {
+                // 前に取り消された読み上げの完了では終わらない
+                if (args.Prompt != prompt)
+                {
+                    return;
+                }
+
                 // 解除订阅避免重复触发
                 synthesizer.SpeakCompleted -= handler;
 
@@ -453,7 +462,7 @@ namespace AppManager
                 // 重置播放完成标志
                 isPlaybackCompleted = false;
 
-                synthesizer.SpeakAsync(message);
+                _lastPrompt = synthesizer.SpeakAsync(message);
                 SetSpeechGuideText(message);
 
                 // 等待播放完成
@@ -466,11 +475,16 @@ namespace AppManager
         }
 
         /// <summary>
-        /// Runs for every finished or cancelled speech, including one stopped by a newer request,
-        /// so the flag can turn true just before the next SpeakAsync resets it.
+        /// Runs for the last requested speech, finished or cancelled; the completion of an earlier
+        /// speech stopped by a newer request is ignored, so it does not end the newer wait.
         /// </summary>
         private void Synthesizer_SpeakCompleted(object sender, SpeakCompletedEventArgs e)
         {
+            // 新しい読み上げで取り消された前の読み上げの完了は無視する
+            if (e.Prompt != _lastPrompt)
+            {
+                return;
+            }
             isPlaybackCompleted = true;
             // 既に空なら前の案内を残す（一時停止の完了で消さない）
             if (speechGuideText != "")

@@ -1,6 +1,8 @@
 // Stands in for System.Speech (Windows speech synthesis), which Mono does not have: the text is
 // handed to Debian's espeak-ng (Japanese voice, male or female variant) and written to stderr as
-// "speak: <text>". Only the members the program calls are here.
+// "speak: <text>" when its speaking starts. As on Windows, SpeakAsync queues a prompt and returns it,
+// and SpeakAsyncCancelAll completes the spoken and queued ones as cancelled. Only the members the
+// program calls are here.
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -14,9 +16,25 @@ namespace System.Speech.Synthesis
 
     public enum VoiceAge { NotSet = 0, Child = 10, Teen = 15, Adult = 30, Senior = 65 }
 
-    public class SpeakCompletedEventArgs : AsyncCompletedEventArgs
+    public class Prompt
     {
-        internal SpeakCompletedEventArgs(bool cancelled) : base(null, cancelled, null) { }
+        public Prompt(string textToSpeak) { Text = textToSpeak; }
+
+        internal string Text { get; }
+
+        public bool IsCompleted { get; internal set; }
+    }
+
+    public abstract class PromptEventArgs : AsyncCompletedEventArgs
+    {
+        internal PromptEventArgs(Prompt prompt, bool cancelled) : base(null, cancelled, prompt) { Prompt = prompt; }
+
+        public Prompt Prompt { get; }
+    }
+
+    public class SpeakCompletedEventArgs : PromptEventArgs
+    {
+        internal SpeakCompletedEventArgs(Prompt prompt, bool cancelled) : base(prompt, cancelled) { }
     }
 
     public class SpeechSynthesizer
@@ -25,7 +43,10 @@ namespace System.Speech.Synthesis
         public event EventHandler<SpeakCompletedEventArgs> SpeakCompleted;
 
         private readonly SynchronizationContext context = SynchronizationContext.Current ?? new SynchronizationContext();
-        private readonly List<Process> running = new List<Process>();
+        // Prompts are spoken one at a time, in the order asked for; the rest wait in the queue.
+        private readonly Queue<Prompt> queue = new Queue<Prompt>();
+        private Prompt current;
+        private Process running;
         private string voice = "ja+m3";
 
         public int Volume { get; set; } = 100;
@@ -35,55 +56,92 @@ namespace System.Speech.Synthesis
             voice = culture.TwoLetterISOLanguageName + (gender == VoiceGender.Female ? "+f3" : "+m3");
         }
 
-        public void SpeakAsync(string textToSpeak)
+        public Prompt SpeakAsync(string textToSpeak)
         {
-            Console.Error.WriteLine("speak: " + textToSpeak);
+            var prompt = new Prompt(textToSpeak);
+            lock (queue) queue.Enqueue(prompt);
+            SpeakNext();
+            return prompt;
+        }
+
+        // Starts the first queued prompt unless one is being spoken.
+        private void SpeakNext()
+        {
+            Prompt prompt;
             var process = new Process { EnableRaisingEvents = true };
-            process.StartInfo = new ProcessStartInfo("espeak-ng", "-v " + voice + " -a " + Volume * 2)
+            bool started = false;
+            lock (queue)
             {
-                UseShellExecute = false, RedirectStandardInput = true, RedirectStandardError = true
-            };
-            process.Exited += (s, e) =>
-            {
-                bool cancelled;
-                lock (running) cancelled = !running.Remove(process);
-                Complete(cancelled);
-            };
-            try
-            {
-                lock (running) running.Add(process);
-                process.Start();
+                if (current != null || queue.Count == 0) return;
+                prompt = current = queue.Dequeue();
+                Console.Error.WriteLine("speak: " + prompt.Text);
+                process.StartInfo = new ProcessStartInfo("espeak-ng", "-v " + voice + " -a " + Volume * 2)
+                {
+                    UseShellExecute = false, RedirectStandardInput = true, RedirectStandardError = true
+                };
+                process.Exited += (s, e) => Finish(prompt);
+                try
+                {
+                    started = process.Start();
+                    running = process;
+                }
+                catch (Exception ex)
+                {
+                    Console.Error.WriteLine("speak: espeak-ng: " + ex.Message);
+                }
             }
-            catch (Exception ex)
+            if (!started)
             {
-                Console.Error.WriteLine("speak: espeak-ng: " + ex.Message);
-                lock (running) running.Remove(process);
-                Complete(false);
+                Finish(prompt);
                 return;
             }
             try
             {
                 process.BeginErrorReadLine();
-                byte[] bytes = Encoding.UTF8.GetBytes(textToSpeak);
+                byte[] bytes = Encoding.UTF8.GetBytes(prompt.Text);
                 process.StandardInput.BaseStream.Write(bytes, 0, bytes.Length);
                 process.StandardInput.Close();
             }
             catch (Exception) { } // espeak-ng already ended (cancelled)
         }
 
+        // The prompt was spoken to its end (or espeak-ng failed); a cancelled one is already completed.
+        private void Finish(Prompt prompt)
+        {
+            lock (queue)
+            {
+                if (current != prompt) return;
+                current = null;
+                running = null;
+            }
+            Complete(prompt, false);
+            SpeakNext();
+        }
+
         public void SpeakAsyncCancelAll()
         {
-            Process[] cancelled;
-            lock (running) { cancelled = running.ToArray(); running.Clear(); }
-            foreach (Process process in cancelled)
+            var cancelled = new List<Prompt>();
+            Process process;
+            lock (queue)
             {
-                try { process.Kill(); } catch (Exception) { }
+                if (current != null) cancelled.Add(current);
+                cancelled.AddRange(queue);
+                queue.Clear();
+                current = null;
+                process = running;
+                running = null;
+            }
+            try { process?.Kill(); } catch (Exception) { }
+            foreach (Prompt prompt in cancelled)
+            {
+                Complete(prompt, true);
             }
         }
 
-        private void Complete(bool cancelled)
+        private void Complete(Prompt prompt, bool cancelled)
         {
-            context.Post(_ => SpeakCompleted?.Invoke(this, new SpeakCompletedEventArgs(cancelled)), null);
+            prompt.IsCompleted = true;
+            context.Post(_ => SpeakCompleted?.Invoke(this, new SpeakCompletedEventArgs(prompt, cancelled)), null);
         }
     }
 }

@@ -53,6 +53,26 @@ namespace AppManager.Tests
             Assert.Contains("speak: 音声ガイドのテストです", said);
         }
 
+        // A request that cuts off an earlier one waits for its own speech, not the cut-off one's completion.
+        [Fact]
+        public void NewRequest_WaitsForItsOwnSpeech()
+        {
+            Spoken(f =>
+            {
+                int spoken = 0, spokenWhenDone = -1;
+                f.synthesizer.SpeakCompleted += (s, e) => { if (!e.Cancelled) spoken++; };
+                f.SpeakMessageAsync("先の案内です", false);
+                Task<bool> newer = f.SpeakMessageAsync("新しい案内です", false);
+                newer.ContinueWith(t => spokenWhenDone = spoken, TaskContinuationOptions.ExecuteSynchronously);
+                Assert.True(Wait(newer));
+                Assert.Equal(1, spokenWhenDone);
+
+                f.SpeakMessageAsync("先の案内です", false);
+                Assert.True(f.SpeakMessage("新しい案内です", false));
+                Assert.Equal(2, spoken);
+            });
+        }
+
         [Fact]
         public void SpeakMessageAsync_WithAllGuidanceOff_SpeaksNothing()
         {

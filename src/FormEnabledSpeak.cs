@@ -538,6 +538,7 @@ namespace AppManager
             // CloseReason.ApplicationExitCall：システム終了の要求により、アプリケーションが終了した場合
             {
                 Visible = false;
+                e.Cancel = true;
             }
         }
 

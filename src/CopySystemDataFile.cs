@@ -110,10 +110,14 @@ namespace AppManager {
             string DestFilePath = GlobalObject.DataPath + "\\SystemData_" + SelectedSetting_Copy_To + ".xml";
 
 
-            // Copy 
-            if (CopySystemDataFile.CopyFile(SourceFilePath, DestFilePath) == 0) {
+            // Copy （コピー元か上書き先が未選択なら、番号の無いファイルを書かずに失敗とする）
+            if (SelectedSetting_Copy_From != "" && SelectedSetting_Copy_To != "" && CopySystemDataFile.CopyFile(SourceFilePath, DestFilePath) == 0) {
                 ConfirmStatusFrame ConfirmStatusFrame = new ConfirmStatusFrame();
                 ConfirmStatusFrame.DoFade("ファイルを上書きコピーしました", null);
+                ConfirmStatusFrame.Dispose();
+            } else {
+                ConfirmStatusFrame ConfirmStatusFrame = new ConfirmStatusFrame();
+                ConfirmStatusFrame.DoFade("ファイルをコピーできませんでした", null);
                 ConfirmStatusFrame.Dispose();
             }
         }
@@ -172,6 +176,10 @@ namespace AppManager {
             if (CopySystemDataFile.CopyFile(SourceFilePath, DestFilePath) == 0) {
                 ConfirmStatusFrame ConfirmStatusFrame = new ConfirmStatusFrame();
                 ConfirmStatusFrame.DoFade("ファイルを起動時に復元しました", null);
+                ConfirmStatusFrame.Dispose();
+            } else {
+                ConfirmStatusFrame ConfirmStatusFrame = new ConfirmStatusFrame();
+                ConfirmStatusFrame.DoFade("ファイルを復元できませんでした", null);
                 ConfirmStatusFrame.Dispose();
             }
         }

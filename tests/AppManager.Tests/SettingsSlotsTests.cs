@@ -45,6 +45,16 @@ namespace AppManager.Tests
         }
 
         [Fact]
+        public void CopyDialog_NoDestinationChosen_WritesNoFile()
+        {
+            WriteSlot("2", "two.exe");
+            File.Delete(Slot(""));
+            using (var dlg = new CopySystemDataFile())
+                Click(dlg, "btnYes_Click", "radioButton2_Setting");
+            Assert.False(File.Exists(Slot("")));
+        }
+
+        [Fact]
         public void RestoreAtStartup_CopiesSlot0IntoCurrentSlot()
         {
             WriteSlot("0", "start.exe");

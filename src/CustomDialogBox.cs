@@ -14,6 +14,9 @@ namespace AppManager {
         [DllImport("shell32.dll")]
         private static extern IntPtr SHGetFileInfo(string pszPath, uint dwFileAttributes, ref SHFILEINFO psfi, uint cbSizeFileInfo, uint uFlags);
 
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
+
         private struct SHFILEINFO {
             public IntPtr hIcon;
             public IntPtr iIcon;
@@ -72,7 +75,12 @@ namespace AppManager {
             IntPtr hImgSmall;
             hImgSmall = SHGetFileInfo(pFullPath, 0, ref shFileInfo, (uint)Marshal.SizeOf(shFileInfo), SHGFI_ICON);
             // A zero return means the lookup failed and hIcon is not filled.
-            if (hImgSmall != IntPtr.Zero) return System.Drawing.Icon.FromHandle(shFileInfo.hIcon).ToBitmap();
+            if (hImgSmall != IntPtr.Zero) {
+                // ビットマップに写したら、シェルのアイコンハンドルは破棄する
+                Image image = System.Drawing.Icon.FromHandle(shFileInfo.hIcon).ToBitmap();
+                DestroyIcon(shFileInfo.hIcon);
+                return image;
+            }
             else return null;
         }
 
@@ -92,7 +100,7 @@ namespace AppManager {
                 return DialogResult.None;
             }
 
-            currentInstance = new CustomDialogBox(info, message, title);
+            CustomDialogBox dialog = currentInstance = new CustomDialogBox(info, message, title);
             if (autoClose) {
                 // A Forms timer ticks on the UI thread during the modal loop. Its Close makes
                 // ShowDialog return Cancel.
@@ -105,11 +113,14 @@ namespace AppManager {
                     timer.Stop();
                     currentInstance = null;
                 };
+                // 先に答えた時は、後のダイアログを閉じないようタイマーを破棄する
+                dialog.FormClosed += (s, e) => timer.Dispose();
                 timer.Start();
             }
-            var dialogResult = currentInstance.ShowDialog();
+            var dialogResult = dialog.ShowDialog();
             // Clearing the instance lets the next call open a dialog.
             currentInstance = null;
+            dialog.Dispose();
             return dialogResult;
         }
 

@@ -63,6 +63,9 @@ namespace AppManager
         uint uFlags
         );
 
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
+
         public FormOnTimerSetting(ProcessInfo info)
         {
             InitializeComponent();
@@ -110,9 +113,10 @@ namespace AppManager
             // picture box empty.
             if (SHGetFileInfo(pFullPath, 0, ref shinfo, (uint)Marshal.SizeOf(shinfo), SHGFI_ICON) != IntPtr.Zero)
             {
-                // The icon handle from the shell is never destroyed here; only the converted
-                // bitmap is returned.
-                return (System.Drawing.Icon.FromHandle(shinfo.hIcon).ToBitmap());
+                // ビットマップに写したら、シェルのアイコンハンドルは破棄する
+                System.Drawing.Image image = System.Drawing.Icon.FromHandle(shinfo.hIcon).ToBitmap();
+                DestroyIcon(shinfo.hIcon);
+                return (image);
             }
             else
             {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -68,6 +69,20 @@ namespace AppManager.Tests
                     main.DismissAllBlackFormsByUser_UserFunc();
                     BlackScreenTests.CloseAll();
                 }
+            }
+        }
+
+        [Fact]
+        public void ShowDialogOnce_AnsweredBeforeAutoClose_NextDialogStaysOpen()
+        {
+            using (var answer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                // 開いているダイアログに「はい」で答える
+                answer.Tick += (s, e) => { foreach (var d in Application.OpenForms.OfType<CustomDialogBox>().ToArray()) d.DialogResult = DialogResult.Yes; };
+                answer.Start();
+                Assert.Equal(DialogResult.Yes, CustomDialogBox.ShowDialogOnce(null, "1", "t", true, 400));
+                answer.Interval = 800;
+                Assert.Equal(DialogResult.Yes, CustomDialogBox.ShowDialogOnce(null, "2", "t"));
             }
         }
 

@@ -244,8 +244,9 @@ namespace AppManager
 
         /// <summary>
         /// Reads the saved lists and merges them into what the list boxes already hold. Entries
-        /// already present are skipped, so loading over the built-in defaults gives defaults plus
-        /// file entries, with no duplicates.
+        /// already present are skipped, and a name the file puts in one list is taken out of the
+        /// other, so loading over the built-in defaults gives defaults plus file entries, with no
+        /// duplicates.
         /// </summary>
         private void LoadDeviceSettingsFromFile(string fileName)
         {
@@ -295,10 +296,15 @@ namespace AppManager
                         // and it is then treated as a duplicate of an existing "headset".
                         if (currentSection == "Headphones" && currentHeadphones.Add(line.Trim()))//HashSetを使って重複チェック
                         {
+                            // ファイルで一方にある名前（移した既定名など）は、もう一方から除く（常に、どちらか一つにする）
+                            currentSpeakers.Remove(line.Trim());
+                            listBoxSpeakers.Items.Remove(line.Trim());
                             listBoxHeadphones.Items.Add(line.Trim());
                         }
                         else if (currentSection == "Speakers" && currentSpeakers.Add(line.Trim()))
                         {
+                            currentHeadphones.Remove(line.Trim());
+                            listBoxHeadphones.Items.Remove(line.Trim());
                             listBoxSpeakers.Items.Add(line.Trim());
                         }
                     }
@@ -480,6 +486,8 @@ namespace AppManager
             catch (Exception ex)
             {
                 Console.WriteLine("テキストの保存中にエラーが発生しました: " + ex.Message);
+                MessageBox.Show("テキストの保存中にエラーが発生しました: " + ex.Message
+                    , "エラー", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 

@@ -148,5 +148,18 @@ namespace AppManager.Tests
             Assert.Contains("headphone", lines.Take(speakers));
             Assert.Equal("スピーカー (Realtek(R) Audio)", lines.Last());
         }
+
+        [Fact]
+        public void MuteTargetDefault_KeepsANameSavedUnderSpeakersOnlyThere()
+        {
+            File.WriteAllText(DataDir + "/SaveAudioDeviceSettings.txt", "[Headphones]\n\n[Speakers]\nheadphone\n");
+            using (var setting = new Form_AudioDeviceMuteTargetSetting())
+            {
+                setting.Show();
+                Click(setting, "btnDefault");
+                Assert.DoesNotContain("headphone", Get<ListBox>(setting, "listBoxHeadphones").Items.Cast<string>());
+                Assert.Contains("headphone", Get<ListBox>(setting, "listBoxSpeakers").Items.Cast<string>());
+            }
+        }
     }
 }

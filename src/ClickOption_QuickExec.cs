@@ -16,6 +16,9 @@ namespace AppManager
         public bool boolSavePref { get; set; }
         public bool RightClick_MenuFLG { get; set; }
 
+        // 開いた時の gBoolOffTimer（Cancel で戻す）
+        private bool gBoolOffTimer_AtLoad;
+
         public ClickOption_QuickExec()
         {
             InitializeComponent();
@@ -96,15 +99,18 @@ namespace AppManager
             // not validated.
             if (FormMain.Instance != null && !FormMain.Instance.IsDisposed)
             {
-                // If the off-timer is ticked but EnableOffTimer_Func returns false, the timer is
-                // dropped and the other chosen actions still go ahead. The dialog result stays OK
-                // either way.
+                // If the off-timer is ticked but EnableOffTimer_Func returns false, OK in the
+                // warning drops the timer and the other chosen actions still go ahead with the
+                // dialog result OK; Cancel cancels the whole run, as the Cancel button does.
                 if (chkOffTimer.Checked && !FormMain.Instance.EnableOffTimer_Func())
                 {
-                    // The OKCancel result is never read, so both buttons go on the same way.
-                    MessageBox.Show("リスト内の 「 OFFタイマー 」 に １つ以上 ✔ を入れて設定してください。\n"
+                    if (MessageBox.Show("リスト内の 「 OFFタイマー 」 に １つ以上 ✔ を入れて設定してください。\n"
                                      , "オフタイマーの未設定"
-                                     , MessageBoxButtons.OKCancel);
+                                     , MessageBoxButtons.OKCancel) == DialogResult.Cancel)
+                    {
+                        btnCancel_Click(sender, e);
+                        return;
+                    }
                     using (ConfirmStatusFrame f = new ConfirmStatusFrame())
                     {
                         f.DoFade("オフタイマー以外実行します", null);
@@ -124,6 +130,7 @@ namespace AppManager
 
         private void btnCancel_Click(object sender, EventArgs e)
         {
+            GlobalObject_002.Instance.SerializeVar.gBoolOffTimer = gBoolOffTimer_AtLoad;
             DialogResult = DialogResult.Cancel;
             Close();
         }
@@ -131,6 +138,7 @@ namespace AppManager
         private void ClickOption_QuickExec_Load(object sender, EventArgs e)
         {
             Icon = Properties.Resources.APL_ICON_002;
+            gBoolOffTimer_AtLoad = GlobalObject_002.Instance.SerializeVar.gBoolOffTimer;
             // Defaults are reset on every Load, so values set by a caller before showing the form
             // are overwritten. Black screen and restore start ticked.
             boolALL           = false;

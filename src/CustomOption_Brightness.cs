@@ -251,7 +251,9 @@ namespace AppManager
 			// With the recommended option, the app-end value is saved as 50.
 			if (radioButton3_2.Checked)
 			{
+				this._isInitializing = true;
 				CurBrightness_003.Value = Conversions.ToDecimal(APLEND_Recommend_Brightness);
+				this._isInitializing = false;
 				BrightnessSet_END = APLEND_Recommend_Brightness;
 			}
 
@@ -492,7 +494,10 @@ namespace AppManager
             this.radioButton3_2.Checked = true;
 			if (this.radioButton3_2.Checked)
 			{
+				// 推奨値を入れるだけなので、ValueChanged でカスタムに切り替えない
+				this._isInitializing = true;
 				CurBrightness_003.Value = Conversions.ToDecimal(APLEND_Recommend_Brightness);
+				this._isInitializing = false;
 				BrightnessSet_END = APLEND_Recommend_Brightness;
 			}
 		}

@@ -8,8 +8,10 @@ bash stubs/build.sh src/bin/Debug/net48 tests/AppManager.Tests/bin/Debug/net48
 export MONO_IOMAP=all PATH="$PWD/stubs/explorer:$PATH"
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 set +e
+# -noappdomain: under Mono the runner's unload of the test AppDomain now and then hangs after the
+# last test has finished.
 xvfb-run -a -s "-screen 0 1280x800x24 -screen 1 1024x768x24 +xinerama" \
-  mono "$runner" tests/AppManager.Tests/bin/Debug/net48/AppManager.Tests.dll -noshadow -parallel none -xml tests/results.xml 2>&1 | tee tests/results.txt
+  mono "$runner" tests/AppManager.Tests/bin/Debug/net48/AppManager.Tests.dll -noshadow -noappdomain -parallel none -xml tests/results.xml 2>&1 | tee tests/results.txt
 rc=${PIPESTATUS[0]}
 python3 - <<'PY'
 import xml.etree.ElementTree as ET

@@ -148,7 +148,7 @@ namespace AppManager
             // The window is hidden natively with ShowWindow and SetWindowPos (moved to the bottom,
             // not activated), then through WinForms Hide and Visible, then natively again. This
             // ensures both the native window and the WinForms state end up hidden.
-            Action a = () =>
+            Action hide = () =>
             {
                 try { f.TopMost = false; } catch { }
                 try
@@ -199,13 +199,13 @@ namespace AppManager
                 // Invoke waits until the hide has run on the form's thread. If marshalling fails,
                 // the action is run directly as a last attempt.
                 if (f.IsHandleCreated && f.InvokeRequired)
-                    f.Invoke(a);
+                    f.Invoke(hide);
                 else
-                    a();
+                    hide();
             }
             catch
             {
-                try { a(); } catch { }
+                try { hide(); } catch { }
             }
         }
 
@@ -2673,14 +2673,14 @@ namespace AppManager
                 if (AttachedScreen != null && !string.IsNullOrEmpty(AttachedScreen.DeviceName))
                     return AttachedScreen.DeviceName;
 
-                var r = this.Bounds;
+                var formBounds = this.Bounds;
 
                 foreach (var s in Screen.AllScreens)
                 {
                     try
                     {
                         if (s == null) continue;
-                        if (s.Bounds.IntersectsWith(r))
+                        if (s.Bounds.IntersectsWith(formBounds))
                             return s.DeviceName ?? "";
                     }
                     catch { }
@@ -3906,12 +3906,12 @@ namespace AppManager
                             if (!FormBlackScreen.IsTargetExternalScreen(screen))
                                 continue;
 
-                            string d = FormBlackScreen.SafeDeviceName(screen);
-                            if (string.IsNullOrEmpty(d)) continue;
+                            string device = FormBlackScreen.SafeDeviceName(screen);
+                            if (string.IsNullOrEmpty(device)) continue;
 
                             // Only devices with no entry get "now". Existing idle times are kept.
-                            if (!_lastActivityUtcTicks.ContainsKey(d))
-                                _lastActivityUtcTicks[d] = now;
+                            if (!_lastActivityUtcTicks.ContainsKey(device))
+                                _lastActivityUtcTicks[device] = now;
                         }
                     });
                 }
@@ -3937,19 +3937,19 @@ namespace AppManager
             /// This uses the invoker chosen when the engine started. If that form is gone, the
             /// action runs on the calling thread.
             /// </summary>
-            private static void SafeUiInvoke(Action a)
+            private static void SafeUiInvoke(Action action)
             {
                 try
                 {
                     if (_uiInvoker != null && !_uiInvoker.IsDisposed && _uiInvoker.IsHandleCreated)
                     {
-                        _uiInvoker.BeginInvoke(a);
+                        _uiInvoker.BeginInvoke(action);
                         return;
                     }
                 }
                 catch { }
 
-                try { a(); } catch { }
+                try { action(); } catch { }
             }
 
             private static void UiTick()
@@ -4373,15 +4373,15 @@ namespace AppManager
 
                         if (msg == WM_MOUSEMOVE)
                         {
-                            long now0 = DateTime.UtcNow.Ticks;
-                            long last0 = _lastMoveUpdateUtcTicks;
+                            long now = DateTime.UtcNow.Ticks;
+                            long lastMove = _lastMoveUpdateUtcTicks;
                             // MoveThrottleMs × 10,000 ticks per millisecond gives a window of 200
                             // ms = 2,000,000 ticks. Mouse moves inside that window are passed on
                             // without touching the activity table, which keeps the global hook
                             // cheap while the mouse is moving.
-                            if (now0 - last0 < (MoveThrottleMs * 10000L))
+                            if (now - lastMove < (MoveThrottleMs * 10000L))
                                 return CallNextHookEx(_mouseHook, nCode, wParam, lParam);
-                            _lastMoveUpdateUtcTicks = now0;
+                            _lastMoveUpdateUtcTicks = now;
                         }
 
                         if (msg == WM_MOUSEMOVE || msg == WM_LBUTTONDOWN || msg == WM_RBUTTONDOWN || msg == WM_MBUTTONDOWN || msg == WM_MOUSEWHEEL || msg == WM_XBUTTONDOWN)

@@ -1383,11 +1383,9 @@ namespace AppManager
                 _sleepWaitMode = true;
 
                 // A null or blank message falls back to the standard sleep-wait text.
-                string msg = string.IsNullOrWhiteSpace(message)
+                _sleepWaitStatusText = string.IsNullOrWhiteSpace(message)
                     ? StatusText_SleepWait
                     : message;
-
-                _sleepWaitStatusText = msg;
 
                 // 液晶保護エンジン自体は止める。
                 // ただし、黒画面は残す。

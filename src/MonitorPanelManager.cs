@@ -873,10 +873,10 @@ namespace AppManager
                     FormMonitorPanel fmp = kv.Value;
                     if (fmp == null || fmp.IsDisposed) { continue; }
 
-                    string d = "";
-                    try { d = fmp.TargetScreen?.DeviceName ?? ""; } catch { d = ""; }
+                    string panelDeviceName = "";
+                    try { panelDeviceName = fmp.TargetScreen?.DeviceName ?? ""; } catch { panelDeviceName = ""; }
 
-                    if (string.Equals(d, deviceName, StringComparison.OrdinalIgnoreCase)) { return kv.Key; }
+                    if (string.Equals(panelDeviceName, deviceName, StringComparison.OrdinalIgnoreCase)) { return kv.Key; }
                 }
             }
             catch { }

@@ -1148,12 +1148,12 @@ namespace AppManager
             // 1. WMI接続方式からの判定（最も正確）
             try
             {
-                var ids = TryGetMonitorHardwareIdPrefix(screen?.DeviceName);
-                if (!String.IsNullOrEmpty(ids))
+                var hardwareIdPrefix = TryGetMonitorHardwareIdPrefix(screen?.DeviceName);
+                if (!String.IsNullOrEmpty(hardwareIdPrefix))
                 {
                     // WMI instance names use DISPLAY\, so the prefix is mapped back before the
                     // substring match.
-                    string wminame = ids.Replace("MONITOR\\", "DISPLAY\\");
+                    string wminame = hardwareIdPrefix.Replace("MONITOR\\", "DISPLAY\\");
                     using (var searcher = new System.Management.ManagementObjectSearcher("root\\wmi", $"SELECT * FROM WmiMonitorConnectionParams"))
                     using (var results = searcher.Get())
                     {

@@ -96,12 +96,12 @@ namespace AppManager
 			try
 			{
 				this.Icon = AppManager.Properties.Resources.APL_ICON_002;
-				textBox1.Text = 8.ToString();
+				textBox1.Text = LOW_Brightness.ToString();
 				textBox2.Text = HIGH_Brightness.ToString();
 				textBox3.Text = APLEND_Recommend_Brightness.ToString();
 				// These minimums are raised above the designer values before any clamping.
 				// Clamping reads them, so they must be in place first.
-				CurBrightness_001.Minimum = Conversions.ToDecimal(8);
+				CurBrightness_001.Minimum = Conversions.ToDecimal(LOW_Brightness);
 				CurBrightness_002.Minimum = Conversions.ToDecimal(HIGH_Brightness);
 				CurBrightness_003.Minimum = Conversions.ToDecimal(HIGH_Brightness);
 				GlobalObject_002.DataPath = (AppTool.GetRootFolder() + "\\Data");

@@ -286,8 +286,8 @@ namespace AppManager
 			if (_isInitializing) return;
             this.radioButton1_1.Checked = true;
 			BrightnessSet_Before = (int)CurBrightness_001.Value;
-			BrightnessController newTempMonitorController6 = new BrightnessController();
-			newTempMonitorController6.SetBrightness(BrightnessSet_Before);
+			BrightnessController newTempMonitorController = new BrightnessController();
+			newTempMonitorController.SetBrightness(BrightnessSet_Before);
 
 		}
 
@@ -296,8 +296,8 @@ namespace AppManager
 			if (_isInitializing) return;
             this.radioButton2_1.Checked = true;
             BrightnessSet_After = (int)CurBrightness_002.Value;
-            BrightnessController newTempMonitorController5 = new BrightnessController();
-			newTempMonitorController5.SetBrightness(BrightnessSet_After);
+            BrightnessController newTempMonitorController = new BrightnessController();
+			newTempMonitorController.SetBrightness(BrightnessSet_After);
 		}
 
         private void CurBrightness_003_ValueChanged(System.Object eventSender, System.EventArgs eventArgs)
@@ -331,8 +331,8 @@ namespace AppManager
 		{
 			if (_isInitializing || !radioButton1_2.Checked) return;
 			BrightnessSet_Before = LOW_Brightness;
-			BrightnessController newTempMonitorController7 = new BrightnessController();
-			newTempMonitorController7.SetBrightness(LOW_Brightness);
+			BrightnessController newTempMonitorController = new BrightnessController();
+			newTempMonitorController.SetBrightness(LOW_Brightness);
 		}
 
 		private void radioButton2_1_CheckedChanged(System.Object eventSender, System.EventArgs eventArgs)
@@ -340,8 +340,8 @@ namespace AppManager
 			if (_isInitializing || !radioButton2_1.Checked) return;
 			
 			BrightnessSet_After = (int)CurBrightness_002.Value;
-			BrightnessController newTempMonitorController1 = new BrightnessController();
-            newTempMonitorController1.SetBrightness(BrightnessSet_After);
+			BrightnessController newTempMonitorController = new BrightnessController();
+            newTempMonitorController.SetBrightness(BrightnessSet_After);
 		}
 
         private void radioButton2_2_CheckedChanged(System.Object eventSender, System.EventArgs eventArgs)
@@ -350,8 +350,8 @@ namespace AppManager
 
 			
 			BrightnessSet_After = HIGH_Brightness;
-			BrightnessController newTempMonitorController2 = new BrightnessController();
-            newTempMonitorController2.SetBrightness(HIGH_Brightness);
+			BrightnessController newTempMonitorController = new BrightnessController();
+            newTempMonitorController.SetBrightness(HIGH_Brightness);
 		}
 
         private void radioButton3_1_CheckedChanged(System.Object eventSender, System.EventArgs eventArgs)
@@ -359,8 +359,8 @@ namespace AppManager
 			if (_isInitializing || !radioButton3_1.Checked) return;
 			
 			BrightnessSet_END = (int)CurBrightness_003.Value;
-			BrightnessController newTempMonitorController3 = new BrightnessController();
-            newTempMonitorController3.SetBrightness(BrightnessSet_END);
+			BrightnessController newTempMonitorController = new BrightnessController();
+            newTempMonitorController.SetBrightness(BrightnessSet_END);
 		}
 
         private void radioButton3_2_CheckedChanged(System.Object eventSender, System.EventArgs eventArgs)
@@ -370,8 +370,8 @@ namespace AppManager
 		
 			
 			BrightnessSet_END = APLEND_Recommend_Brightness;
-			BrightnessController newTempMonitorController4 = new BrightnessController();
-            newTempMonitorController4.SetBrightness(APLEND_Recommend_Brightness);
+			BrightnessController newTempMonitorController = new BrightnessController();
+            newTempMonitorController.SetBrightness(APLEND_Recommend_Brightness);
 		}
 
         /// <summary>

@@ -421,7 +421,7 @@ namespace AppManager
             BrightnessController controller = new BrightnessController();
             // The level is read here but nothing uses it. Closing only hides the form, and the
             // brightness stays as set.
-            int CurrrentBrightness = controller.GetBrightness();
+            controller.GetBrightness();
 
             DialogResult = DialogResult.OK;
            // Hiding rather than closing keeps the instance alive, and this fires VisibleChanged,

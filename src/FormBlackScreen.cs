@@ -3046,7 +3046,7 @@ namespace AppManager
             }
         }
 
-        public static float SetClockFontSIze(
+        public static float GetClockFontSize(
             Size clientSize,
             ClockSizePreset preset = ClockSizePreset.Large,
             int marginPx = 12,
@@ -3126,7 +3126,7 @@ namespace AppManager
             if (IsDisposed) return;
 
             // For None an empty size is passed, which also yields 0, so the clock label is hidden.
-            float sizePt = SetClockFontSIze(
+            float sizePt = GetClockFontSize(
                 _clockSizePreset == ClockSizePreset.None ? Size.Empty : this.ClientSize,
                 _clockSizePreset,
                 MoveMarginPx,

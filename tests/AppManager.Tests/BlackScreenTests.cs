@@ -114,11 +114,11 @@ namespace AppManager.Tests
         public void ClockFontSize_GrowsSmallToLarge_AndNoneIsZero()
         {
             var size = new Size(1024, 768);
-            float small = FormBlackScreen.SetClockFontSIze(size, FormBlackScreen.ClockSizePreset.Small);
-            float medium = FormBlackScreen.SetClockFontSIze(size, FormBlackScreen.ClockSizePreset.Medium);
-            float large = FormBlackScreen.SetClockFontSIze(size, FormBlackScreen.ClockSizePreset.Large);
+            float small = FormBlackScreen.GetClockFontSize(size, FormBlackScreen.ClockSizePreset.Small);
+            float medium = FormBlackScreen.GetClockFontSize(size, FormBlackScreen.ClockSizePreset.Medium);
+            float large = FormBlackScreen.GetClockFontSize(size, FormBlackScreen.ClockSizePreset.Large);
             Assert.True(small < medium && medium < large);
-            Assert.Equal(0f, FormBlackScreen.SetClockFontSIze(size, FormBlackScreen.ClockSizePreset.None));
+            Assert.Equal(0f, FormBlackScreen.GetClockFontSize(size, FormBlackScreen.ClockSizePreset.None));
         }
     }
 }

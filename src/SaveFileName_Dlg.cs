@@ -152,9 +152,9 @@ namespace AppManager
             // btnSave_Click blocks the export.
             if (KeepOrder == null || KeepOrder.Length == 0)
             {
-                ConfirmStatusFrame label_003 = new ConfirmStatusFrame();
-                label_003.DoFade("プレイリストに曲が１曲もありません", null);
-                label_003.Dispose();
+                ConfirmStatusFrame confirmStatus = new ConfirmStatusFrame();
+                confirmStatus.DoFade("プレイリストに曲が１曲もありません", null);
+                confirmStatus.Dispose();
             }
 
             // TopMost is true only during construction and Load; clearing it here lets message
@@ -277,9 +277,9 @@ namespace AppManager
 
                 //プレイリストに１曲もありません【保存キャンセル】
 
-                ConfirmStatusFrame label_003 = new ConfirmStatusFrame();
-                label_003.DoFade("プレイリストに１曲もありません【保存キャンセル】", null);
-                label_003.Dispose();
+                ConfirmStatusFrame confirmStatus = new ConfirmStatusFrame();
+                confirmStatus.DoFade("プレイリストに１曲もありません【保存キャンセル】", null);
+                confirmStatus.Dispose();
 
                 return;
             }
@@ -288,9 +288,9 @@ namespace AppManager
             if (string.IsNullOrWhiteSpace(EditFileName.Text))
             {
                 Console.Beep();
-                ConfirmStatusFrame label_004 = new ConfirmStatusFrame();
-                label_004.DoFade("ファイル名がありません【保存キャンセル】", null);
-                label_004.Dispose();
+                ConfirmStatusFrame confirmStatus = new ConfirmStatusFrame();
+                confirmStatus.DoFade("ファイル名がありません【保存キャンセル】", null);
+                confirmStatus.Dispose();
                 return;
             }
 

@@ -170,25 +170,25 @@ namespace AppManager
         {
             // KeepTime is fixed once in Load, so every name built while the dialog stays open
             // carries the same stamp. Example: "2024.01.05_09-30-00_お気に入り曲集".
-            string r_String = chkDate.Checked ? KeepTime + "_" + EditFileName.Text : EditFileName.Text;
+            string baseFileName = chkDate.Checked ? KeepTime + "_" + EditFileName.Text : EditFileName.Text;
 
             // Only the preview driven by the control that raised the event is rebuilt; a change of
             // name or date rebuilds all three.
             if (obj == EditFileName || obj == chkDate || obj == chkWindowsMediaPlayer)
             {
-                lastFileName_001.Text = chkWindowsMediaPlayer.Checked ? r_String + "_For_Windows_Media_Player" : r_String;
+                lastFileName_001.Text = chkWindowsMediaPlayer.Checked ? baseFileName + "_For_Windows_Media_Player" : baseFileName;
                 // Illegal characters are replaced with "_" so the preview shows the name as it
                 // will be written.
                 lastFileName_001.Text = ProhibitFileName(lastFileName_001.Text, true);
             }
             if (obj == EditFileName || obj == chkDate || obj == chkITunes)
             {
-                lastFileName_002.Text = chkITunes.Checked ? r_String + "_For_iTunes" : r_String;
+                lastFileName_002.Text = chkITunes.Checked ? baseFileName + "_For_iTunes" : baseFileName;
                 lastFileName_002.Text = ProhibitFileName(lastFileName_002.Text, true);
             }
             if (obj == EditFileName || obj == chkDate || obj == chkFoobar2000)
             {
-                lastFileName_003.Text = chkFoobar2000.Checked ? r_String + "_For_foobar2000" : r_String;
+                lastFileName_003.Text = chkFoobar2000.Checked ? baseFileName + "_For_foobar2000" : baseFileName;
                 lastFileName_003.Text = ProhibitFileName(lastFileName_003.Text, true);
             }
         }
@@ -294,16 +294,16 @@ namespace AppManager
                 return;
             }
 
-            string r_String = "";
+            string baseFileName = "";
 
             if (!chkWindowsMediaPlayer.Checked && !chkITunes.Checked && !chkFoobar2000.Checked)
             {
-                // r_String is only set in this branch; the plain .m3u8 export further down depends
+                // baseFileName is only set in this branch; the plain .m3u8 export further down depends
                 // on the same "no player checked" condition, so both checks must stay in step or
                 // the file name becomes just ".m3u8".
-                r_String = chkDate.Checked ? KeepTime + "_" + EditFileName.Text : EditFileName.Text;
+                baseFileName = chkDate.Checked ? KeepTime + "_" + EditFileName.Text : EditFileName.Text;
 
-                string messageBoxVB = "以下のファイル名で出力しますか？" + "\n" + "\n　　" + r_String + ".m3u8　　" + "\n";
+                string messageBoxVB = "以下のファイル名で出力しますか？" + "\n" + "\n　　" + baseFileName + ".m3u8　　" + "\n";
 
                 string caption = "ファイル名確認";
 
@@ -324,7 +324,7 @@ namespace AppManager
             this.LoadPlaylistsName();
 
             // ■プレーヤーに渡す用のプレイリスト .m3u8
-            if (!chkWindowsMediaPlayer.Checked && !chkITunes.Checked && !chkFoobar2000.Checked) CreateM3U8FileUTF8_002(r_String + ".m3u8", true);
+            if (!chkWindowsMediaPlayer.Checked && !chkITunes.Checked && !chkFoobar2000.Checked) CreateM3U8FileUTF8_002(baseFileName + ".m3u8", true);
 
             // Windows Media Player
             if (chkWindowsMediaPlayer.Checked) CreateWPLFile_002(lastFileName_001.Text + ".wpl", true);

@@ -550,8 +550,7 @@ namespace AppManager
         {
             if (FormSpeakSetting.Instance != null && !FormSpeakSetting.Instance.IsDisposed)
             {
-                string spc = "音声ガイド【一時停止】";
-                await FormSpeakSetting.Instance.SpeakMessageAsync(spc, speakReset: true);
+                await FormSpeakSetting.Instance.SpeakMessageAsync("音声ガイド【一時停止】", speakReset: true);
             }
         }
 
@@ -559,16 +558,14 @@ namespace AppManager
         {
             if (FormSpeakSetting.Instance != null && !FormSpeakSetting.Instance.IsDisposed)
             {
-                string spc = "音声ガイド【一時停止】";
-                await FormSpeakSetting.Instance.SpeakMessageAsync(spc, speakReset: true);
+                await FormSpeakSetting.Instance.SpeakMessageAsync("音声ガイド【一時停止】", speakReset: true);
             }
         }
         private async void btnStop_003_Click(object sender, EventArgs e)
         {
             if (FormSpeakSetting.Instance != null && !FormSpeakSetting.Instance.IsDisposed)
             {
-                string spc = "音声ガイド【一時停止】";
-                await FormSpeakSetting.Instance.SpeakMessageAsync(spc, speakReset: true);
+                await FormSpeakSetting.Instance.SpeakMessageAsync("音声ガイド【一時停止】", speakReset: true);
             }
         }
 
@@ -576,8 +573,7 @@ namespace AppManager
         {
             if (FormSpeakSetting.Instance != null && !FormSpeakSetting.Instance.IsDisposed)
             {
-                string spc = "音声ガイド【一時停止】";
-                await FormSpeakSetting.Instance.SpeakMessageAsync(spc, speakReset: true);
+                await FormSpeakSetting.Instance.SpeakMessageAsync("音声ガイド【一時停止】", speakReset: true);
             }
         }
 

@@ -2147,7 +2147,7 @@ namespace AppManager
                                     if (lineNumber == 0)
                                     {
                                         if (values[(values.Length - 1)] == "場所")
-                                            PlayPathIndexPos = (int)(values.Length - 1);
+                                            PlayPathIndexPos = values.Length - 1;
                                     }
                                     else if (PlayPathIndexPos >= 0 && values.Length > PlayPathIndexPos)
                                     {

@@ -905,7 +905,7 @@ namespace AppManager
                     Cursor = Cursors.Default;
                     return;
                 }
-                int newIdx = MovePre(selectedIndex);
+                MovePre(selectedIndex);
 
                 previousButton.Enabled = true;
                 Cursor = Cursors.Default;
@@ -946,7 +946,7 @@ namespace AppManager
                     Cursor = Cursors.Default;
                     return;
                 }
-                int newIdx = MoveNext(selectedIndex);
+                MoveNext(selectedIndex);
                 nextButton.Enabled = true;
                 Cursor = Cursors.Default;
             }
@@ -2101,9 +2101,7 @@ namespace AppManager
                                         var endIndex = line.IndexOf("\"", startIndex);
                                         var src = line.Substring(startIndex, endIndex - startIndex);
 
-                                        string Source = src;
-
-                                        string absolutePath = ConvertToAbsolutePath(Path.GetDirectoryName(playlistFile), Source);
+                                        string absolutePath = ConvertToAbsolutePath(Path.GetDirectoryName(playlistFile), src);
                                         if (IsAudioFile(absolutePath) && File.Exists(absolutePath))
                                         {
                                             result.Add(absolutePath);
@@ -2447,9 +2445,7 @@ namespace AppManager
                 if (FormEnabledSpeak.Instance != null && !FormEnabledSpeak.Instance.IsDisposed)
                 {
                     // FormEnabledSpeak フォームをカーソル位置に移動
-                    Point PointData = Cursor.Position;
-
-                    FormEnabledSpeak.Instance.Location = PointData;
+                    FormEnabledSpeak.Instance.Location = Cursor.Position;
 
                     FormEnabledSpeak.Instance.AdjustFormSize(3);
 
@@ -2484,10 +2480,7 @@ namespace AppManager
                 if (FormEnabledSpeak.Instance != null && !FormEnabledSpeak.Instance.IsDisposed)
                 {
                     // FormEnabledSpeak フォームをカーソル位置に移動
-                    Point PointData = Cursor.Position;
-
-
-                    FormEnabledSpeak.Instance.Location = PointData;
+                    FormEnabledSpeak.Instance.Location = Cursor.Position;
 
                     FormEnabledSpeak.Instance.AdjustFormSize(3);
                 }
@@ -2730,17 +2723,12 @@ namespace AppManager
                 }
             }
 
-            bool Add_Flag = Append_Flag;
-
-
-
-            using (StreamWriter writer = new StreamWriter(filePath_Old, Add_Flag, encoding))
+            using (StreamWriter writer = new StreamWriter(filePath_Old, Append_Flag, encoding))
             {
                 foreach (var file in audioFiles)
                 {
-                    string src = file;
                     // Relative audio paths are resolved against GlobalObject_002.DataPath.
-                    string MusicPath = ConvertToAbsolutePath(GlobalObject_002.DataPath, src);
+                    string MusicPath = ConvertToAbsolutePath(GlobalObject_002.DataPath, file);
 
                     if (!existingEntries_Old.Contains(MusicPath))
                     {
@@ -2819,8 +2807,7 @@ namespace AppManager
 
                 foreach (var file in audioFiles)
                 {
-                    string src = file;
-                    string MusicPath = ConvertToAbsolutePath(Music_OFF_Timer_Data_dir, src);
+                    string MusicPath = ConvertToAbsolutePath(Music_OFF_Timer_Data_dir, file);
 
                     if (File.Exists(MusicPath) && !existingEntries.Contains(MusicPath))// if the audio file exists and not already added
                     {

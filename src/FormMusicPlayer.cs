@@ -1293,7 +1293,6 @@ namespace AppManager
 
             if (duplicateItems.Count > 0)
             {
-                string duplicateListText = string.Join("\n", duplicateItems);
                 chkUnique.Checked = false;
             }
             else
@@ -1473,7 +1472,6 @@ namespace AppManager
 
         private void axWmp_PlayStateChange(object sender, AxWMPLib._WMPOCXEvents_PlayStateChangeEvent e)
         {
-            int newState = e.newState;
 
         }
 

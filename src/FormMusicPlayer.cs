@@ -905,7 +905,7 @@ namespace AppManager
                     Cursor = Cursors.Default;
                     return;
                 }
-                int newIdx = MovePre(selectedIndex);
+                MovePre(selectedIndex);
 
                 previousButton.Enabled = true;
                 Cursor = Cursors.Default;
@@ -946,7 +946,7 @@ namespace AppManager
                     Cursor = Cursors.Default;
                     return;
                 }
-                int newIdx = MoveNext(selectedIndex);
+                MoveNext(selectedIndex);
                 nextButton.Enabled = true;
                 Cursor = Cursors.Default;
             }
@@ -1293,7 +1293,6 @@ namespace AppManager
 
             if (duplicateItems.Count > 0)
             {
-                string duplicateListText = string.Join("\n", duplicateItems);
                 chkUnique.Checked = false;
             }
             else
@@ -1473,7 +1472,6 @@ namespace AppManager
 
         private void axWmp_PlayStateChange(object sender, AxWMPLib._WMPOCXEvents_PlayStateChangeEvent e)
         {
-            int newState = e.newState;
 
         }
 
@@ -2101,9 +2099,7 @@ namespace AppManager
                                         var endIndex = line.IndexOf("\"", startIndex);
                                         var src = line.Substring(startIndex, endIndex - startIndex);
 
-                                        string Source = src;
-
-                                        string absolutePath = ConvertToAbsolutePath(Path.GetDirectoryName(playlistFile), Source);
+                                        string absolutePath = ConvertToAbsolutePath(Path.GetDirectoryName(playlistFile), src);
                                         if (IsAudioFile(absolutePath) && File.Exists(absolutePath))
                                         {
                                             result.Add(absolutePath);
@@ -2147,7 +2143,7 @@ namespace AppManager
                                     if (lineNumber == 0)
                                     {
                                         if (values[(values.Length - 1)] == "場所")
-                                            PlayPathIndexPos = (int)(values.Length - 1);
+                                            PlayPathIndexPos = values.Length - 1;
                                     }
                                     else if (PlayPathIndexPos >= 0 && values.Length > PlayPathIndexPos)
                                     {
@@ -2447,9 +2443,7 @@ namespace AppManager
                 if (FormEnabledSpeak.Instance != null && !FormEnabledSpeak.Instance.IsDisposed)
                 {
                     // FormEnabledSpeak フォームをカーソル位置に移動
-                    Point PointData = Cursor.Position;
-
-                    FormEnabledSpeak.Instance.Location = PointData;
+                    FormEnabledSpeak.Instance.Location = Cursor.Position;
 
                     FormEnabledSpeak.Instance.AdjustFormSize(3);
 
@@ -2484,10 +2478,7 @@ namespace AppManager
                 if (FormEnabledSpeak.Instance != null && !FormEnabledSpeak.Instance.IsDisposed)
                 {
                     // FormEnabledSpeak フォームをカーソル位置に移動
-                    Point PointData = Cursor.Position;
-
-
-                    FormEnabledSpeak.Instance.Location = PointData;
+                    FormEnabledSpeak.Instance.Location = Cursor.Position;
 
                     FormEnabledSpeak.Instance.AdjustFormSize(3);
                 }
@@ -2730,17 +2721,12 @@ namespace AppManager
                 }
             }
 
-            bool Add_Flag = Append_Flag;
-
-
-
-            using (StreamWriter writer = new StreamWriter(filePath_Old, Add_Flag, encoding))
+            using (StreamWriter writer = new StreamWriter(filePath_Old, Append_Flag, encoding))
             {
                 foreach (var file in audioFiles)
                 {
-                    string src = file;
                     // Relative audio paths are resolved against GlobalObject_002.DataPath.
-                    string MusicPath = ConvertToAbsolutePath(GlobalObject_002.DataPath, src);
+                    string MusicPath = ConvertToAbsolutePath(GlobalObject_002.DataPath, file);
 
                     if (!existingEntries_Old.Contains(MusicPath))
                     {
@@ -2819,8 +2805,7 @@ namespace AppManager
 
                 foreach (var file in audioFiles)
                 {
-                    string src = file;
-                    string MusicPath = ConvertToAbsolutePath(Music_OFF_Timer_Data_dir, src);
+                    string MusicPath = ConvertToAbsolutePath(Music_OFF_Timer_Data_dir, file);
 
                     if (File.Exists(MusicPath) && !existingEntries.Contains(MusicPath))// if the audio file exists and not already added
                     {

@@ -122,7 +122,7 @@ namespace AppManager
             {
                 // "Shell_TrayWnd" is the window class of the primary taskbar. A result of 0 means
                 // no such window exists, and the method then does nothing.
-                appBarHWND = FindWindow("Shell_TrayWnd", null as string);
+                appBarHWND = FindWindow("Shell_TrayWnd", null);
                 if (appBarHWND == 0)
                 {
                     return;
@@ -177,7 +177,7 @@ namespace AppManager
             int appBarHWND = 0;
             try
             {
-                appBarHWND = FindWindow("Shell_TrayWnd", null as string);
+                appBarHWND = FindWindow("Shell_TrayWnd", null);
                 if (appBarHWND == 0)
                 {
                     return;
@@ -221,7 +221,7 @@ namespace AppManager
         {
             try
             {
-                int appBarHWND = FindWindow("Shell_TrayWnd", null as string);
+                int appBarHWND = FindWindow("Shell_TrayWnd", null);
                 if (appBarHWND != 0)
                 {
                     ShowWindow(appBarHWND, TASKBAR_SHOW);
@@ -248,7 +248,7 @@ namespace AppManager
         {
             try
             {
-                int appBarHWND = FindWindow("Shell_TrayWnd", null as string);
+                int appBarHWND = FindWindow("Shell_TrayWnd", null);
                 if (appBarHWND == 0)
                 {
                     return;
@@ -289,7 +289,7 @@ namespace AppManager
         {
             try
             {
-                int appBarHWND = FindWindow("Shell_TrayWnd", null as string);
+                int appBarHWND = FindWindow("Shell_TrayWnd", null);
 
                 APPBARDATA pData = default;
                 pData.cbSize = Marshal.SizeOf<APPBARDATA>(pData);
@@ -326,7 +326,7 @@ namespace AppManager
         {
             try
             {
-                int appBarHWND = FindWindow("Shell_TrayWnd", null as string);
+                int appBarHWND = FindWindow("Shell_TrayWnd", null);
                 if (appBarHWND == 0)
                 {
                     return;
@@ -355,7 +355,7 @@ namespace AppManager
         {
             try
             {
-                int appBarHWND = FindWindow("Shell_TrayWnd", null as string);
+                int appBarHWND = FindWindow("Shell_TrayWnd", null);
                 if (appBarHWND == 0)
                 {
                     return;
@@ -385,7 +385,7 @@ namespace AppManager
         {
             try
             {
-                int appBarHWND = FindWindow("Shell_TrayWnd", null as string);
+                int appBarHWND = FindWindow("Shell_TrayWnd", null);
 
                 if (appBarHWND != 0)
                 {
@@ -414,7 +414,7 @@ namespace AppManager
         {
             try
             {
-                int appBarHWND = FindWindow("Shell_TrayWnd", null as string);
+                int appBarHWND = FindWindow("Shell_TrayWnd", null);
                 if (appBarHWND != 0)
                 {
                     ShowWindow(appBarHWND, TASKBAR_SHOW);

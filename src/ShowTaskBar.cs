@@ -140,7 +140,7 @@ namespace AppManager
 
                 // This call fills uEdge and rc with the taskbar's current edge and rectangle, so
                 // the messages below act on its real position.
-                int retVal = SHAppBarMessage(ABMsg.ABM_GETTASKBARPOS, ref Appbar_WithoutHwnd);
+                SHAppBarMessage(ABMsg.ABM_GETTASKBARPOS, ref Appbar_WithoutHwnd);
 
                 // APPBARDATA is a struct, so each copy keeps the filled edge and rectangle while
                 // taking its own lParam.
@@ -190,7 +190,7 @@ namespace AppManager
                     cbSize = Marshal.SizeOf(typeof(APPBARDATA)),
                     hWnd = taskBarHWND
                 };
-                int retVal = SHAppBarMessage(ABMsg.ABM_GETTASKBARPOS, ref Appbar_WithoutHwnd);
+                SHAppBarMessage(ABMsg.ABM_GETTASKBARPOS, ref Appbar_WithoutHwnd);
 
                 var AppbarMake_AutoHide = Appbar_WithoutHwnd;
                 AppbarMake_AutoHide.lParam = ShowTaskBar.ABS_MANUAL;
@@ -264,7 +264,7 @@ namespace AppManager
                     hWnd = taskBarHWND
                 };
 
-                int retVal = ShowTaskBar.SHAppBarMessage(ShowTaskBar.ABMsg.ABM_GETTASKBARPOS, ref Appbar_WithoutHwnd);
+                ShowTaskBar.SHAppBarMessage(ShowTaskBar.ABMsg.ABM_GETTASKBARPOS, ref Appbar_WithoutHwnd);
 
                 var AppbarMake_AutoHide = Appbar_WithoutHwnd;
                 AppbarMake_AutoHide.lParam = ShowTaskBar.ABS_MANUAL;

@@ -228,7 +228,7 @@ namespace AppManager
                     APPBARDATA ap = default;
                     ap.cbSize = Marshal.SizeOf<APPBARDATA>(ap);
                     ap.hWnd = (IntPtr)appBarHWND;
-                    ap.lParam = 0;
+                    ap.lParam = ABS_MANUAL;
                     SHAppBarMessage(ABMsg.ABM_SETSTATE, ref ap);
                 }
             }
@@ -393,7 +393,7 @@ namespace AppManager
                     APPBARDATA ap = default;
                     ap.cbSize = Marshal.SizeOf<APPBARDATA>(ap);
                     ap.hWnd = (IntPtr)appBarHWND;
-                    ap.lParam = 0;
+                    ap.lParam = ABS_MANUAL;
                     SHAppBarMessage(ABMsg.ABM_SETSTATE, ref ap);
                     GlobalObject_002.Instance.SerializeVar.FormBlack_TopMost = false;
                 }
@@ -422,7 +422,7 @@ namespace AppManager
                     APPBARDATA ap = default;
                     ap.cbSize = Marshal.SizeOf<APPBARDATA>(ap);
                     ap.hWnd = (IntPtr)appBarHWND;
-                    ap.lParam = 1;
+                    ap.lParam = ABS_AUTOHIDE;
                     SHAppBarMessage(ABMsg.ABM_SETSTATE, ref ap);
                 }
             }

@@ -481,15 +481,15 @@ namespace AppManager
                 // DataPath is reset to the Data folder under the root, overwriting any value set
                 // earlier.
                 DataPath = AppTool.GetRootFolder() + "\\Data";
-                string f = DataPath + "\\0_SystemData_Main.xml";
-                string t = DataPath + "\\SystemData_Main.xml";
+                string backupPath = DataPath + "\\0_SystemData_Main.xml";
+                string mainPath = DataPath + "\\SystemData_Main.xml";
 
                 // An empty file: when both files exist, the backup 0_SystemData_Main.xml is
                 // copied over SystemData_Main.xml, whatever filename was passed, and Load then
                 // reads the restored file when filename is the main file.
-                if (File.Exists(f) && File.Exists(t))
+                if (File.Exists(backupPath) && File.Exists(mainPath))
                 {
-                    File.Copy(f, t, true);
+                    File.Copy(backupPath, mainPath, true);
                 }
             }
             //----20210702
@@ -529,19 +529,19 @@ namespace AppManager
             {
                 // The backup is taken only when filename equals this exact string. A path to the
                 // same file spelled with other letter case or separators gets no backup.
-                string f = AppTool.GetRootFolder() + "\\Data\\SystemData_Main.xml";
-                string t = AppTool.GetRootFolder() + "\\Data\\0_SystemData_Main.xml";
+                string mainPath = AppTool.GetRootFolder() + "\\Data\\SystemData_Main.xml";
+                string backupPath = AppTool.GetRootFolder() + "\\Data\\0_SystemData_Main.xml";
 
-                if (!File.Exists(t))
+                if (!File.Exists(backupPath))
                 {
                     // An empty placeholder is created when no backup exists yet, and the copy
                     // below overwrites it.
-                    File.WriteAllText(t, "");
+                    File.WriteAllText(backupPath, "");
                 }
 
-                if (File.Exists(f) && File.Exists(t))
+                if (File.Exists(mainPath) && File.Exists(backupPath))
                 {
-                    File.Copy(f, t, true);
+                    File.Copy(mainPath, backupPath, true);
                 }
             }
         }

@@ -72,10 +72,10 @@ namespace AppManager {
 
         public static Image GetICON_ByFileName(string pFullPath) {
             SHFILEINFO shFileInfo = new SHFILEINFO();
-            IntPtr hImgSmall;
-            hImgSmall = SHGetFileInfo(pFullPath, 0, ref shFileInfo, (uint)Marshal.SizeOf(shFileInfo), SHGFI_ICON);
+            IntPtr result;
+            result = SHGetFileInfo(pFullPath, 0, ref shFileInfo, (uint)Marshal.SizeOf(shFileInfo), SHGFI_ICON);
             // A zero return means the lookup failed and hIcon is not filled.
-            if (hImgSmall != IntPtr.Zero) {
+            if (result != IntPtr.Zero) {
                 // ビットマップに写したら、シェルのアイコンハンドルは破棄する
                 Image image = System.Drawing.Icon.FromHandle(shFileInfo.hIcon).ToBitmap();
                 DestroyIcon(shFileInfo.hIcon);

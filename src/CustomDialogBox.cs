@@ -133,8 +133,7 @@ namespace AppManager {
             if (_info != null) {
                 pictureBoxICON.Image = GetICON_ByFileName(_info.FileName);
             } else {
-                Icon ico = Properties.Resources.APL_ICON_002;
-                pictureBoxICON.Image = ico.ToBitmap();
+                pictureBoxICON.Image = Properties.Resources.APL_ICON_002.ToBitmap();
             }
             this.Text = this._title;
             this.labelMSG.Text = this._message;

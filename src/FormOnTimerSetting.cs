@@ -140,12 +140,12 @@ namespace AppManager
         private void toData()
         {
             _info.EnableOffTimer = ckEnableOffTimer.Checked;
-            var dt = DateTime.Now;
-            var p = dateTimePickerTime.Value;
+            var now = DateTime.Now;
+            var pickerValue = dateTimePickerTime.Value;
             // Keeps today's date and the picker's hour and minute, with seconds set to zero.
             // Example: picker 20:15:42 becomes today at 20:15:00. The date comes from the current
             // clock, so an earlier time of day falls in the past.
-            _info.OffTime = DateTime.Parse(dt.ToString("yyyy-MM-ddT") + p.ToString("HH:mm:00"));
+            _info.OffTime = DateTime.Parse(now.ToString("yyyy-MM-ddT") + pickerValue.ToString("HH:mm:00"));
             _info.OffTimeMin = (int)numOffTimerMin.Value;
             _info.EnableOffTimerTime = ckTime.Checked;
             _info.EnableOffTimerTerm = ckTerm.Checked;

@@ -122,7 +122,7 @@ namespace AppManager
             {
                 // "Shell_TrayWnd" is the window class of the primary taskbar. A result of 0 means
                 // no such window exists, and the method then does nothing.
-                appBarHWND = FindWindow("Shell_TrayWnd", null as string);
+                appBarHWND = FindWindow("Shell_TrayWnd", null);
                 if (appBarHWND == 0)
                 {
                     return;
@@ -140,7 +140,7 @@ namespace AppManager
 
                 // This call fills uEdge and rc with the taskbar's current edge and rectangle, so
                 // the messages below act on its real position.
-                int retVal = SHAppBarMessage(ABMsg.ABM_GETTASKBARPOS, ref Appbar_WithoutHwnd);
+                SHAppBarMessage(ABMsg.ABM_GETTASKBARPOS, ref Appbar_WithoutHwnd);
 
                 // APPBARDATA is a struct, so each copy keeps the filled edge and rectangle while
                 // taking its own lParam.
@@ -177,7 +177,7 @@ namespace AppManager
             int appBarHWND = 0;
             try
             {
-                appBarHWND = FindWindow("Shell_TrayWnd", null as string);
+                appBarHWND = FindWindow("Shell_TrayWnd", null);
                 if (appBarHWND == 0)
                 {
                     return;
@@ -190,7 +190,7 @@ namespace AppManager
                     cbSize = Marshal.SizeOf(typeof(APPBARDATA)),
                     hWnd = taskBarHWND
                 };
-                int retVal = SHAppBarMessage(ABMsg.ABM_GETTASKBARPOS, ref Appbar_WithoutHwnd);
+                SHAppBarMessage(ABMsg.ABM_GETTASKBARPOS, ref Appbar_WithoutHwnd);
 
                 var AppbarMake_AutoHide = Appbar_WithoutHwnd;
                 AppbarMake_AutoHide.lParam = ShowTaskBar.ABS_MANUAL;
@@ -221,14 +221,14 @@ namespace AppManager
         {
             try
             {
-                int appBarHWND = FindWindow("Shell_TrayWnd", null as string);
+                int appBarHWND = FindWindow("Shell_TrayWnd", null);
                 if (appBarHWND != 0)
                 {
                     ShowWindow(appBarHWND, TASKBAR_SHOW);
                     APPBARDATA ap = default;
                     ap.cbSize = Marshal.SizeOf<APPBARDATA>(ap);
                     ap.hWnd = (IntPtr)appBarHWND;
-                    ap.lParam = 0;
+                    ap.lParam = ABS_MANUAL;
                     SHAppBarMessage(ABMsg.ABM_SETSTATE, ref ap);
                 }
             }
@@ -248,7 +248,7 @@ namespace AppManager
         {
             try
             {
-                int appBarHWND = FindWindow("Shell_TrayWnd", null as string);
+                int appBarHWND = FindWindow("Shell_TrayWnd", null);
                 if (appBarHWND == 0)
                 {
                     return;
@@ -264,7 +264,7 @@ namespace AppManager
                     hWnd = taskBarHWND
                 };
 
-                int retVal = ShowTaskBar.SHAppBarMessage(ShowTaskBar.ABMsg.ABM_GETTASKBARPOS, ref Appbar_WithoutHwnd);
+                ShowTaskBar.SHAppBarMessage(ShowTaskBar.ABMsg.ABM_GETTASKBARPOS, ref Appbar_WithoutHwnd);
 
                 var AppbarMake_AutoHide = Appbar_WithoutHwnd;
                 AppbarMake_AutoHide.lParam = ShowTaskBar.ABS_MANUAL;
@@ -289,7 +289,7 @@ namespace AppManager
         {
             try
             {
-                int appBarHWND = FindWindow("Shell_TrayWnd", null as string);
+                int appBarHWND = FindWindow("Shell_TrayWnd", null);
 
                 APPBARDATA pData = default;
                 pData.cbSize = Marshal.SizeOf<APPBARDATA>(pData);
@@ -326,7 +326,7 @@ namespace AppManager
         {
             try
             {
-                int appBarHWND = FindWindow("Shell_TrayWnd", null as string);
+                int appBarHWND = FindWindow("Shell_TrayWnd", null);
                 if (appBarHWND == 0)
                 {
                     return;
@@ -355,7 +355,7 @@ namespace AppManager
         {
             try
             {
-                int appBarHWND = FindWindow("Shell_TrayWnd", null as string);
+                int appBarHWND = FindWindow("Shell_TrayWnd", null);
                 if (appBarHWND == 0)
                 {
                     return;
@@ -385,7 +385,7 @@ namespace AppManager
         {
             try
             {
-                int appBarHWND = FindWindow("Shell_TrayWnd", null as string);
+                int appBarHWND = FindWindow("Shell_TrayWnd", null);
 
                 if (appBarHWND != 0)
                 {
@@ -393,7 +393,7 @@ namespace AppManager
                     APPBARDATA ap = default;
                     ap.cbSize = Marshal.SizeOf<APPBARDATA>(ap);
                     ap.hWnd = (IntPtr)appBarHWND;
-                    ap.lParam = 0;
+                    ap.lParam = ABS_MANUAL;
                     SHAppBarMessage(ABMsg.ABM_SETSTATE, ref ap);
                     GlobalObject_002.Instance.SerializeVar.FormBlack_TopMost = false;
                 }
@@ -414,7 +414,7 @@ namespace AppManager
         {
             try
             {
-                int appBarHWND = FindWindow("Shell_TrayWnd", null as string);
+                int appBarHWND = FindWindow("Shell_TrayWnd", null);
                 if (appBarHWND != 0)
                 {
                     ShowWindow(appBarHWND, TASKBAR_SHOW);
@@ -422,7 +422,7 @@ namespace AppManager
                     APPBARDATA ap = default;
                     ap.cbSize = Marshal.SizeOf<APPBARDATA>(ap);
                     ap.hWnd = (IntPtr)appBarHWND;
-                    ap.lParam = 1;
+                    ap.lParam = ABS_AUTOHIDE;
                     SHAppBarMessage(ABMsg.ABM_SETSTATE, ref ap);
                 }
             }

@@ -55,7 +55,7 @@ namespace AppManager
                     Point p = ic.ScreenPoint;
                     // Icons already inside are skipped even when they sit within ICON_MARGIN of an
                     // edge, so only off-screen icons are moved.
-                    if (vs.Contains(p)) return (DesktopIcon)null;
+                    if (vs.Contains(p)) return null;
                     Point q = ClampPointToRect(p, vs, ICON_MARGIN);
                     return new DesktopIcon
                     {

@@ -56,12 +56,12 @@ namespace AppManager
                     // Icons already inside are skipped even when they sit within ICON_MARGIN of an
                     // edge, so only off-screen icons are moved.
                     if (vs.Contains(p)) return null;
-                    Point q = ClampPointToRect(p, vs, ICON_MARGIN);
+                    Point clamped = ClampPointToRect(p, vs, ICON_MARGIN);
                     return new DesktopIcon
                     {
                         Name = ic.Name,
                         Identity = ic.Identity,
-                        ScreenPoint = q
+                        ScreenPoint = clamped
                     };
                 })
                 .Where(x => x != null)

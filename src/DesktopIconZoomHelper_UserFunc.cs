@@ -69,13 +69,13 @@ namespace AppManager
         /// 保存時の倍率へ戻す。
         /// 目標の間隔との差からアイコンサイズを計算して直接設定し、反復で収束させる。
         /// </summary>
-        public static bool RestoreZoom_UserFunc(DesktopIconZoomState target, int maxWheelCount = 80)
+        public static bool RestoreZoom_UserFunc(DesktopIconZoomState target, int maxAttempts = 80)
         {
-            // Whatever maxWheelCount is passed, the loop runs between 1 and 40 times.
+            // Whatever maxAttempts is passed, the loop runs between 1 and 40 times.
             if (target == null || !target.IsValid) return false;
 
             // 試行回数を制限して、無限待ちを避ける。
-            int maxSteps = Math.Max(1, Math.Min(maxWheelCount, 40));
+            int maxSteps = Math.Max(1, Math.Min(maxAttempts, 40));
             int noChangeCount = 0;
 
             for (int step = 0; step < maxSteps; step++)

@@ -128,21 +128,21 @@ namespace AppManager
         {
             try
             {
-                Label l = label as Label;
-                if (l != null)
+                Label lbl = label as Label;
+                if (lbl != null)
                 {
                     // PreferredSize reflects the text's real size, which may differ from Size when
                     // AutoSize is off.
-                    Size p = l.PreferredSize;
-                    if (p.Width > 0 && p.Height > 0) { return p; }
+                    Size preferred = lbl.PreferredSize;
+                    if (preferred.Width > 0 && preferred.Height > 0) { return preferred; }
                 }
             }
             catch { }
 
-            Size s = label.Size;
-            if (s.Width <= 0) { s.Width = 1; }
-            if (s.Height <= 0) { s.Height = 1; }
-            return s;
+            Size size = label.Size;
+            if (size.Width <= 0) { size.Width = 1; }
+            if (size.Height <= 0) { size.Height = 1; }
+            return size;
         }
 
         private int NextInt(int minInclusive, int maxExclusive)

@@ -221,7 +221,7 @@ namespace AppManager
                 object desktop = 0x0000; // CSIDL_DESKTOP
                 object root = null;
                 // SWC_DESKTOP = 8, SWFO_NEEDDISPATCH = 1
-                var provider = (IServiceProvider)shellWindows.FindWindowSW(ref desktop, ref root, 8, out int hwnd, 1);
+                var provider = (IServiceProvider)shellWindows.FindWindowSW(ref desktop, ref root, 8, out _, 1);
                 Guid topLevelBrowser = new Guid("4C96BE40-915C-11CF-99D3-00AA004AE837");
                 Guid shellBrowser = typeof(IShellBrowser).GUID;
                 var browser = (IShellBrowser)provider.QueryService(ref topLevelBrowser, ref shellBrowser);

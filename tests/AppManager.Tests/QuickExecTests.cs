@@ -89,7 +89,7 @@ namespace AppManager.Tests
         [Fact]
         public void OffTimer_ClosesProcessOfDueEntry()
         {
-            string file = Path.Combine(Path.GetTempPath(), "h3_offtimer");
+            string file = Path.Combine(Path.GetTempPath(), "offtimer_sleep");
             File.Copy("/bin/sleep", file, true);
             var info = new ProcessInfo { FileName = file, EnableOffTimer = true, EnableOffTimerTime = true, OffTime = DateTime.Now.AddMinutes(-1) };
             GlobalObject.Instance.SystemData.ProcessList = new List<ProcessInfo> { info };

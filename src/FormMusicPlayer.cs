@@ -1472,7 +1472,6 @@ namespace AppManager
 
         private void axWmp_PlayStateChange(object sender, AxWMPLib._WMPOCXEvents_PlayStateChangeEvent e)
         {
-
         }
 
         /// <summary>

@@ -72,8 +72,7 @@ namespace AppManager {
 
         public static Image GetICON_ByFileName(string pFullPath) {
             SHFILEINFO shFileInfo = new SHFILEINFO();
-            IntPtr result;
-            result = SHGetFileInfo(pFullPath, 0, ref shFileInfo, (uint)Marshal.SizeOf(shFileInfo), SHGFI_ICON);
+            IntPtr result = SHGetFileInfo(pFullPath, 0, ref shFileInfo, (uint)Marshal.SizeOf(shFileInfo), SHGFI_ICON);
             // A zero return means the lookup failed and hIcon is not filled.
             if (result != IntPtr.Zero) {
                 // ビットマップに写したら、シェルのアイコンハンドルは破棄する

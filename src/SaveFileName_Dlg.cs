@@ -298,9 +298,9 @@ namespace AppManager
 
             if (!chkWindowsMediaPlayer.Checked && !chkITunes.Checked && !chkFoobar2000.Checked)
             {
-                // baseFileName is only set in this branch; the plain .m3u8 export further down depends
-                // on the same "no player checked" condition, so both checks must stay in step or
-                // the file name becomes just ".m3u8".
+                // baseFileName is only set in this branch; the plain .m3u8 export further down
+                // depends on the same "no player checked" condition, so both checks must stay in
+                // step or the file name becomes just ".m3u8".
                 baseFileName = chkDate.Checked ? KeepTime + "_" + EditFileName.Text : EditFileName.Text;
 
                 string messageBoxVB = "以下のファイル名で出力しますか？" + "\n" + "\n　　" + baseFileName + ".m3u8　　" + "\n";
